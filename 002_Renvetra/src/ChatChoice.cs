@@ -1,0 +1,6 @@
+/// <summary>
+/// Choice shown inside chat scenes; no fields beyond Choice.
+/// </summary>
+public class ChatChoice : Choice {
+    
+}

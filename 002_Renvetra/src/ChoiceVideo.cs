@@ -1,0 +1,6 @@
+/// <summary>
+/// Choice shown in video-call scenes; no fields beyond Choice.
+/// </summary>
+public class ChoiceVideo : Choice {
+    
+}

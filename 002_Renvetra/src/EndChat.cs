@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks the end of a chat scene.
+/// </summary>
+public class EndChat : Command {
+    
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Image choice variant with no extra fields.
+/// </summary>
+public class FullImageChoice : ImageChoice {
+    public FullImageChoice()
+    {
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public class Log
+{
+    public int Index;
+    public string Name;
+    public string Dialog;
+}

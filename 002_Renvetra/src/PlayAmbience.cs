@@ -1,0 +1,6 @@
+/// <summary>
+/// Reuses every PlayBGM setting for ambience.
+/// </summary>
+public class PlayAmbience : PlayBGM
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Phone background uses every ChangeBG setting.
+/// </summary>
+public class SetPhoneBG : ChangeBG
+{
+}

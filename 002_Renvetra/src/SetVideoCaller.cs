@@ -1,0 +1,6 @@
+/// <summary>
+/// Caller portrait uses every SetCharacter field.
+/// </summary>
+public class SetVideoCaller : SetCharacter
+{
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Defaults to showing the caller; false hides it.
+/// </summary>
+public class ShowCaller : Command
+{
+    public bool IsCallerShown = true;
+}

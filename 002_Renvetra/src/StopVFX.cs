@@ -1,0 +1,6 @@
+/// <summary>
+/// Step with no fields; stops visual effects.
+/// </summary>
+public class StopVFX : Command
+{
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class TestNotif : MonoBehaviour {
+    public void Test15Sec () {
+    }
+}

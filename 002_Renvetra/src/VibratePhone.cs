@@ -1,0 +1,6 @@
+/// <summary>
+/// Step with no fields; its type alone drives the behaviour.
+/// </summary>
+public class VibratePhone : Command
+{
+}
