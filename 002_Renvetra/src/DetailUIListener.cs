@@ -220,7 +220,7 @@ public class DetailUIListener : MonoBehaviour
             ErrorViewer.Instance.DeactivateMenu();
         }
 
-        string coverPath = AssetsManager.CreatePath(Application.persistentDataPath, "GameAssets", StaticData.SELECTED_BOOK_ID, "Cover/cover");
+        string coverPath = AssetsManager.CreatePath(new string[] { Application.persistentDataPath, "GameAssets", StaticData.SELECTED_BOOK_ID, "Cover/cover" });
         coverPath = AssetsManager.SearchJPGFile(coverPath);
         
         AssetsManager.LoadBookCover(StaticData.SELECTED_BOOK_ID);

@@ -28,7 +28,7 @@ public class EnumList
 		LimitedOffer,
 		EventSale,
 		FirstTimeGem,
-		FirstTimeKey
+		FirstTimeKey, DoubleGem, DoubleKey
 	}
 
 	public enum VarType

@@ -51,7 +51,7 @@ public class ErrorViewer : MonoBehaviour {
         DisableBackButton();
     }
 
-    public void SetError(string text, int errCode)
+    public void SetError(string text, int errCode = 0)
     {
         // Code 2001 gets the "Maintenance" title; every other code gets "ERROR".
         if(errCode == 2001)

@@ -1,7 +1,5 @@
 using Renvetra.Topaz.Unity;
 using Renvetra.Topaz.Unity.Analytics.Helpers;
-using Renvetra.Topaz.Unity.Core;
-using Renvetra.Topaz.Unity.Events;
 using Renvetra.Topaz.Unity.Managers;
 using Renvetra.Topaz.Unity.Utils;
 using System.Collections.Generic;

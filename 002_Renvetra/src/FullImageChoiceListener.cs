@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Events;
-using TorviLia.Utility;
 
 /// <summary>
 /// Listens for full-image choice commands, shows each option in the viewer, and routes to the

@@ -1,5 +1,3 @@
-using Renvetra.Service.Gem;
-using Renvetra.Service.Gem.Data;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Events;
-using TorviLia.Utility;
 
 /// <summary>
 /// Listens for image choice commands, adds each option to the choice viewer with its question and

@@ -314,7 +314,7 @@ public class InitialLoader : MonoBehaviour
         }
 
         WarningViewer.ShowLoading();
-        FacebookConn.LoginFB();
+        FacebookConn.LoginFB(FinishFacebookLogin);
     }
 
     private void FinishRenvetraLogin()

@@ -1,6 +1,3 @@
-using Renvetra.Service.Login;
-using Renvetra.Service.Login.Data;
-using Renvetra.Service.Login.Service;
 using UnityEngine;
 
 public class LoginUIListener : MonoBehaviour

@@ -1,4 +1,3 @@
-using Renvetra.Service.Gems;
 using UnityEngine;
 
 /// <summary>

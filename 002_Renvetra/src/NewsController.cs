@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using MyHomeLibrary.Repository;
 using UnityEngine;
 using UnityEngine.Events;
 

@@ -1,5 +1,4 @@
 using Renvetra.Framework.Purchasing.Item;
-using Renvetra.Service.Purchasing.Data;
 using UnityEngine;
 
 public class OfferViewer : MonoBehaviour

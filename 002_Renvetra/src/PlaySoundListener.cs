@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Events;
-using TorviLia.Utility;
 
 /// <summary>
 /// Loads and plays music, effects and ambience for script commands, advancing the script at once or

@@ -1,4 +1,3 @@
-using MyHomeLibrary.Repository;
 using UnityEngine;
 using UnityEngine.Events;
 

@@ -1,6 +1,4 @@
-using Bifrost.Book;
 using ICSharpCode.SharpZipLib.Zip;
-using IO.Swagger.Model;
 using Newtonsoft.Json;
 using System;
 using System.Collections;
@@ -10,8 +8,6 @@ using System.IO.Compression;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
-using Bifrost.Admin;
-using Bifrost.Visnov;
 
 /// <summary>
 /// Developer test helpers invoked from buttons or the inspector context menu; each writes its

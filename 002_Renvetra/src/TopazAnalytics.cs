@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Renvetra.Topaz.Unity;
-using Topaz.Generic;
 using Renvetra.Topaz.Unity.Managers;
 
 /// <summary>

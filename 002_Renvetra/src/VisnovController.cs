@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.Events;
 using Newtonsoft.Json.Linq;
-using EnumList;
+using static EnumList;
 using System;
 using Debug = UnityEngine.Debug;
 

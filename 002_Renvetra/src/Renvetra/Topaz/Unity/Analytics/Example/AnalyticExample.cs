@@ -1,8 +1,6 @@
 using Renvetra.Topaz.Unity.Managers;
 using Renvetra.Topaz.Unity.Analytics.Helpers;
 using System.Collections.Generic;
-using Renvetra.Topaz.Unity.Events;
-using Renvetra.Topaz.Unity.Core;
 using Renvetra.Topaz.Unity.Utils;
 
 namespace Renvetra.Topaz.Unity.Analytics.Example
