@@ -1,0 +1,61 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using UnityEngine;
+
+/// <summary>
+/// The app as the host runs it, against the server stand-in started inside the test process; each App starts
+/// from a fresh engine (and, unless told otherwise, a fresh device data folder).
+/// </summary>
+public sealed class App : IDisposable
+{
+    private static GameServer.Server _server;
+    public static int Port;
+    public static string DataDir;
+
+    public static GameServer.Server Server
+    {
+        get
+        {
+            if (_server != null) return _server;
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            Port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(dir, "stubs", "GameServer", "data"))) dir = Path.GetDirectoryName(dir);
+            _server = new GameServer.Server();
+            _server.Start(Port, Path.Combine(dir, "stubs", "GameServer", "data"));
+            return _server;
+        }
+    }
+
+    public App(string dataDir = null)
+    {
+        GameServer.Server server = Server;
+        EngineLoop.Reset();
+        DataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "renvetra-test-" + Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", DataDir);
+        Environment.SetEnvironmentVariable("UNITY_URL_MAP", null);
+        PlayerPrefs.Reload();
+        Host.Start(Port);
+    }
+
+    public App Wait(float seconds) { Host.Wait(seconds); return this; }
+    public App Do(string command) { Host.Command(command); return this; }
+
+    public static T Get<T>(int index = 0) where T : Component { return (T)Host.Find(typeof(T).Name + "[" + index + "]"); }
+
+    /// <summary>The texts of the active labels, as the host's show command prints them.</summary>
+    public static string[] Labels()
+    {
+        return EngineLoop.Live(typeof(UILabel)).Cast<UILabel>().Where(l => l.gameObject.activeInHierarchy && !string.IsNullOrEmpty(l.text))
+            .Select(l => l.text).ToArray();
+    }
+
+    public static string Scene { get { return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name; } }
+
+    public void Dispose() { EngineLoop.Reset(); }
+}
