@@ -22,7 +22,15 @@ public static class Scenes
     private static readonly string[] HomeScreenAccount = { "GeneralSettingUIListener", "LoginTimerListener" };
     private static readonly string[] Loading = { "VNResouceProcessor", "DataLoader", "VNProcessListener",
         "DownloadNotifViewer", "DownloadBarViewer", "CoverViewer", "FreeSpaceChecker", "ErrorViewer", "HomeCameraEffect" };
-    private static readonly string[] Engine = { "VisnovController", "Flowchart", "StateLoader", "ErrorViewer", "HomeCameraEffect" };
+    private static readonly string[] Engine = { "VisnovController", "Flowchart", "StateLoader", "EndChapterViewer", "VNMenuViewer",
+        "EngineUIManager", "QuestionPopUpViewer", "QuestionUIListener", "QuestionViewer", "ChoiceUIListener", "ChoiceViewer",
+        "ImageChoiceListener", "ImageChoicesViewer", "FullImageChoiceListener", "ChatUIListener", "VideoUIListener",
+        "EndVideoListener", "SetVideoCallerListener", "UserInputListener", "UserInputViewer", "LogListener", "LogViewer",
+        "SayUIListener", "SayBoxViewer", "BGUIListener", "BackgroundContainer", "BackgroundPosition", "ChoiceDescViewer",
+        "EndChatListener", "SayChatUIListener", "SayVideoUIListener", "CameraUIListener", "CameraMover", "CameraEffect",
+        "HideAllBoxListener", "PlaySoundListener", "AudioManager", "FeedbackListener", "ShowCallerListener", "FadeCallListener",
+        "WaitListener", "PlayVFXListener", "ParticleEffectController", "TouchListener", "CoroutinePlayer", "ErrorViewer",
+        "ChoiceErrorViewer", "ChapterSessionManager", "MemoryManager", "HomeCameraEffect" };
 
     public static void Build(string scene)
     {
