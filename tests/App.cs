@@ -3,6 +3,8 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 
 /// <summary>
@@ -24,13 +26,14 @@ public sealed class App : IDisposable
             probe.Start();
             Port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            string dir = AppDomain.CurrentDomain.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(dir, "stubs", "GameServer", "data"))) dir = Path.GetDirectoryName(dir);
             _server = new GameServer.Server();
-            _server.Start(Port, Path.Combine(dir, "stubs", "GameServer", "data"));
+            _server.Start(Port, Path.Combine(Root(), "stubs", "GameServer", "data"));
+            Environment.SetEnvironmentVariable("UNITY_RESOURCES_PATH", Path.Combine(Root(), "002_Renvetra", "Resources"));
             return _server;
         }
     }
+
+    private static string Root([CallerFilePath] string file = "") { return Path.GetDirectoryName(Path.GetDirectoryName(file)); }
 
     public App(string dataDir = null)
     {
@@ -40,10 +43,19 @@ public sealed class App : IDisposable
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", DataDir);
         Environment.SetEnvironmentVariable("UNITY_URL_MAP", null);
         PlayerPrefs.Reload();
+        // A new process of the app starts without the connection of the last one.
+        typeof(Renvetra.Framework.Pattern.Singleton<APIConnector>).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         Host.Start(Port);
     }
 
     public App Wait(float seconds) { Host.Wait(seconds); return this; }
+    /// <summary>Runs frames until the condition holds (or the time is up), and says whether it held.</summary>
+    public bool WaitFor(Func<bool> condition, float seconds = 30f)
+    {
+        for (float end = Time.unscaledTime + seconds; !condition() && Time.unscaledTime < end; ) Host.Frame();
+        return condition();
+    }
+
     public App Do(string command) { Host.Command(command); return this; }
 
     public static T Get<T>(int index = 0) where T : Component { return (T)Host.Find(typeof(T).Name + "[" + index + "]"); }

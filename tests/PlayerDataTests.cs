@@ -22,7 +22,7 @@ public class PlayerDataTests : IDisposable
     {
         PlayerDataManager.Data = null;
         PlayerDataManager.UpdateData(JObject.Parse("{\"Energy\":3,\"Gem\":40,\"FreeGem\":30,\"PaidGem\":10,\"CoolDown\":120}"));
-        PlayerDataManager.UpdateGemEnergy(JObject.Parse("{\"gem\":55,\"free_gem\":45,\"count\":4}"));
+        PlayerDataManager.UpdateGemEnergy(JObject.Parse("{\"Gem\":55,\"FreeGem\":45,\"count\":4}"));
 
         Assert.Equal(55, PlayerDataManager.Data.Gem);
         Assert.Equal(45, PlayerDataManager.Data.FreeGem);

@@ -44,6 +44,7 @@ public class GemViewer : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
+		APIConnector.Instance.API.GetGem(StaticData.PLAYER_ID, obj => { PlayerDataManager.UpdateGem(obj); SetGem(PlayerDataManager.Data.Gem); }, FailedLoadGem);
 	}
 	
 	private void FailedLoadGem(int errCode, string errMessage)

@@ -41,7 +41,7 @@ public static class PlayerDataManager
     }
 
     /// <summary>
-    /// Reads the energy of a reply: count, cooldown (seconds), free_energy, paid_energy.
+    /// Reads the energy of a reply: count, cooldown (seconds), FreeEnergy, PaidEnergy.
     /// </summary>
     public static void UpdateEnergy(JObject obj)
     {
@@ -51,8 +51,8 @@ public static class PlayerDataManager
         }
         Read(obj, "count", ref Data.Energy);
         Read(obj, "cooldown", ref Data.CoolDown);
-        Read(obj, "free_energy", ref Data.FreeEnergy);
-        Read(obj, "paid_energy", ref Data.PaidEnergy);
+        Read(obj, "FreeEnergy", ref Data.FreeEnergy);
+        Read(obj, "PaidEnergy", ref Data.PaidEnergy);
     }
 
     /// <summary>
@@ -67,7 +67,7 @@ public static class PlayerDataManager
     }
 
     /// <summary>
-    /// Reads the gems of a reply: gem, free_gem, paid_gem.
+    /// Reads the gems of a reply: Gem, FreeGem, PaidGem.
     /// </summary>
     public static void UpdateGem(JObject obj)
     {
@@ -75,9 +75,9 @@ public static class PlayerDataManager
         {
             Data = new PlayerData();
         }
-        Read(obj, "gem", ref Data.Gem);
-        Read(obj, "free_gem", ref Data.FreeGem);
-        Read(obj, "paid_gem", ref Data.PaidGem);
+        Read(obj, "Gem", ref Data.Gem);
+        Read(obj, "FreeGem", ref Data.FreeGem);
+        Read(obj, "PaidGem", ref Data.PaidGem);
     }
 
     /// <summary>
