@@ -58,7 +58,7 @@ public static class Host
             case "set": Set(rest); break;
             case "show": Show(); break;
             case "scene": PrintScene(); break;
-            case "add": new GameObject(rest).AddComponent(FindType(rest)); Frame(); break;
+            case "add": EngineLoop.AddToScene(FindType(rest)); Frame(); break;
             case "quit": EngineLoop.Quit(); return false;
             default: Console.WriteLine("unknown command: " + words[0]); break;
         }
@@ -111,15 +111,20 @@ public static class Host
     {
         if (type == typeof(string)) return text;
         if (type.IsEnum) return Enum.Parse(type, text);
+        if (text.StartsWith("[")) return Newtonsoft.Json.JsonConvert.DeserializeObject(text, type);
+        if (type == typeof(Texture2D)) { var tex = new Texture2D(2, 2); tex.LoadImage(System.IO.File.ReadAllBytes(text)); return tex; }
         return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
     }
 
     private static void Call(string rest)
     {
         string[] parts = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-        string method = Target(parts[0], out Component target);
+        Type type = FindType(parts[0].Split('[', '.')[0]);
+        Component target = null;
+        // A static class (an SDK example) is called without an instance.
+        string method = type.IsAbstract && type.IsSealed ? parts[0].Substring(parts[0].IndexOf('.') + 1) : Target(parts[0], out target);
         string[] args = parts.Skip(1).ToArray();
-        MethodInfo m = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+        MethodInfo m = (target?.GetType() ?? type).GetMethods(BindingFlags.Static | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
             .First(x => x.Name == method && x.GetParameters().Length == args.Length);
         object result = m.Invoke(target, m.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray());
         if (result is System.Collections.IEnumerator routine) ((MonoBehaviour)target).StartCoroutine(routine);

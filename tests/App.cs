@@ -43,8 +43,9 @@ public sealed class App : IDisposable
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", DataDir);
         Environment.SetEnvironmentVariable("UNITY_URL_MAP", null);
         PlayerPrefs.Reload();
-        // A new process of the app starts without the connection of the last one.
+        // A new process of the app starts without the connection and the ads SDK of the last one.
         typeof(Renvetra.Framework.Pattern.Singleton<APIConnector>).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        typeof(UnityEngine.Monetization.Monetization).GetProperty("isInitialized").SetValue(null, false);
         Host.Start(Port);
     }
 

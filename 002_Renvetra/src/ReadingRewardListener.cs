@@ -60,6 +60,7 @@ public class ReadingRewardListener : MonoBehaviour {
 
 		// Reset on every close so the sign-up bonus is shown only once.
 		StaticData.BONUS_BINDING = 0;
+		RewardViewer.Instance.QueueItem.OnFinish();
 	}
 
 	private void SuccessLoadData(JObject obj) {

@@ -192,15 +192,14 @@ public class ShopUIListener : MonoBehaviour {
         {
             bool isAdded = false;
 
-            // Keys are matched against the same first-purchase list as gems, so a first-purchase
-            // offer can also replace a key item.
-            for (int j = 0; j < IAPDataManager.FirstGemShop.Count; j++)
+            // A first-purchase key offer replaces the regular key item it is paired with via PairIAP.
+            for (int j = 0; j < IAPDataManager.FirstKeyShop.Count; j++)
             {
-                if (IAPDataManager.KeyShop[i].CodeIAP == IAPDataManager.FirstGemShop[j].PairIAP
-                    && IAPDataManager.FirstGemShop[j].IsAvailable)
+                if (IAPDataManager.KeyShop[i].CodeIAP == IAPDataManager.FirstKeyShop[j].PairIAP
+                    && IAPDataManager.FirstKeyShop[j].IsAvailable)
                 {
                     isAdded = true;
-                    added.Add(IAPDataManager.FirstGemShop[j]);
+                    added.Add(IAPDataManager.FirstKeyShop[j]);
                 }
             }
 

@@ -392,7 +392,7 @@ public class TestConnectorGame : MonoBehaviour
     [ContextMenu("PLAYER :: Restore Player Id")]
     void RestorePlayer()
     {
-        _api.RestorePlayer(RestorePlayerId, RestoreToken, GuestId, OnSuccess, OnFailed);
+        _api.RestorePlayer(GuestId, RestorePlayerId, RestoreToken, OnSuccess, OnFailed);
     }
 
     [ContextMenu("PLAYER :: Common Data")]

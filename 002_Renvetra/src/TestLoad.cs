@@ -200,7 +200,7 @@ public class TestLoad : MonoBehaviour {
     public void StartWrite()
     {
         string t = text.processedText;
-        text.text = string.Empty;
+        Write.RegisterData(text, null, t, false);
         StartCoroutine(Write.Write());
     }
 

@@ -1244,10 +1244,9 @@ public class VisnovController : MonoBehaviour
 						continue;
 				}
 
-				// If the matching Else/End is the last command of the block, endifLocalIndex stays
-				// -1 and nothing more is played from here.
-				if ((i + 1) < Flowchart.ActiveCommands.Count)
-					endifLocalIndex = i + 1;
+				// If the matching Else/End is the last command of the block, it is played itself,
+				// so its end-chapter flag still ends the chapter.
+				endifLocalIndex = (i + 1) < Flowchart.ActiveCommands.Count ? i + 1 : i;
 
 				break;
 			}
@@ -1289,10 +1288,9 @@ public class VisnovController : MonoBehaviour
 						continue;
 				}
 
-				// A match on the last command leaves -1, so the block stops here without ending
-				// the chapter.
-				if ((i + 1) < Flowchart.ActiveCommands.Count)
-					endifLocalIndex = i + 1;
+				// A match on the last command is played itself, so its end-chapter flag still
+				// ends the chapter.
+				endifLocalIndex = (i + 1) < Flowchart.ActiveCommands.Count ? i + 1 : i;
 
 				break;
 			}
@@ -1573,8 +1571,8 @@ public class VisnovController : MonoBehaviour
 		
 		for(int i=0; i<result.Answers.Count; ++i)
 		{
-			MyAnalytics.SendSurvey(AssetsManager.Book.Alias, result.ChapterId, "Q" + i, "A" + result.AnswerIndex);
-			TopazAnalytics.SendSurvey(AssetsManager.Book.Alias, result.ChapterId, "Q" + i, "A" + result.AnswerIndex);
+			MyAnalytics.SendSurvey(AssetsManager.Book.Alias, result.ChapterId, "Q" + i, "A" + result.AnswerIndex[i]);
+			TopazAnalytics.SendSurvey(AssetsManager.Book.Alias, result.ChapterId, "Q" + i, "A" + result.AnswerIndex[i]);
 		}
 
 		ContinueChapter();

@@ -25,7 +25,7 @@ public class VisnovStateData
 	public bool IsChat,IsVideo,IsQuestionnaire;
 	public bool IsCallerShown = true;
 	public PlayAmbience Ambience;
-	public int VFXType;
+	public int VFXType = -1;
 	private string _bookId;
 	public string BookId
 	{

@@ -58,6 +58,7 @@ namespace GameServer
                 case "reset_state_chapter": return Reset(Need(p), Book(q), false);
                 case "reset_state_book": return Reset(Need(p), Book(q), true);
                 case "buy_premium_choice": return BuyChoice(q, Need(p));
+                case "reward_after_chapter": return RewardAfter(q, Need(p));
 
                 // Shop and rewards
                 case "list_iaps": return new JObject { ["List"] = new JArray(_iaps.Select(i => Product((JObject)i, Need(p), baseUrl))) };
@@ -369,7 +370,7 @@ namespace GameServer
                 r["add"] = (int)_config["ChapterReward"];
                 Credit(p, 0, (int)r["add"]);
             }
-            if ((string)bm["QuestionResult"]?["ChapterId"] == ended && p.QuestionRewarded.Add(id + "/" + ended))
+            if ((string)(bm["QuestionResult"] as JObject)?["ChapterId"] == ended && p.QuestionRewarded.Add(id + "/" + ended))
             {
                 r["addQuestion"] = (int)_config["QuestionReward"];
                 Credit(p, 0, (int)r["addQuestion"]);
@@ -399,6 +400,20 @@ namespace GameServer
                 bm["TempVar"] = bm["Variables"].DeepClone();
             p.OpenChapter[id] = wholeBook ? ChapterIds(book)[0] : CurrentChapter(p, book);
             return Balances(p);
+        }
+
+        /// <summary>The chapter's end reward (the one an end save_state gives), once per chapter, for a chapter opened by play_book.</summary>
+        private JObject RewardAfter(JObject q, Player p)
+        {
+            var book = Book(q);
+            string id = (string)book["Id"], ch = (string)q["chapter_id"];
+            if (!(p.OpenChapter.TryGetValue(id, out var open) && open == ch) && !p.Rewarded.Contains(id + "/" + ch))
+                throw new GameError(7004, "Chapter was not read");
+            int add = p.Rewarded.Add(id + "/" + ch) ? (int)_config["ChapterReward"] : 0;
+            Credit(p, 0, add);
+            var r = Balances(p);
+            r["add"] = add;
+            return r;
         }
 
         /// <summary>Charges the choice's PremiumPrice from the chapter, free gems first; a choice already bought is not charged again.</summary>

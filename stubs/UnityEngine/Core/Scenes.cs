@@ -219,13 +219,25 @@ namespace UnityEngine
         private static GameObject LoadPrefab(string path, string[] lines)
         {
             var go = new GameObject(Path.GetFileName(path)) { isAsset = true };
-            foreach (string line in lines.Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#")))
+            var lineTypes = lines.Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#")).Select(line =>
             {
-                Type t = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(line)).FirstOrDefault(x => x != null);
+                string name = line.Substring(line.IndexOf(':') + 1).Trim();
+                Type t = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(x => x != null);
                 if (t == null) throw new TypeLoadException("Resources/" + path + ".prefab names an unknown component " + line);
-                go.AddComponent(t);
-            }
+                return new { line, t };
+            }).ToList();
+            foreach (var lt in lineTypes.Where(x => !x.line.Contains(':'))) go.AddComponent(lt.t);
             foreach (Component c in go.components.ToList()) Filler.Fill(c, null, 0);
+            // "Field.Path: TypeName": the GameObject field at that path becomes an inactive object carrying that component.
+            foreach (var lt in lineTypes.Where(x => x.line.Contains(':')))
+            {
+                string[] names = lt.line.Substring(0, lt.line.IndexOf(':')).Trim().Split('.');
+                object owner = go.components.First(c => c.GetType().GetField(names[0]) != null);
+                foreach (string n in names) owner = owner.GetType().GetField(n).GetValue(owner);
+                var target = (GameObject)owner;
+                target.SetActiveRaw(false);
+                Filler.Fill(target.AddComponent(lt.t), null, 0);
+            }
             return go;
         }
 

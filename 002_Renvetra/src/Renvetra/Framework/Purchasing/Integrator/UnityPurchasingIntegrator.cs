@@ -88,7 +88,8 @@ namespace Renvetra.Framework.Purchasing.Integrator
 
         void IStoreListener.OnPurchaseFailed(Product p, PurchaseFailureReason reason)
         {
-            PurchaseFailed(p.definition.id, reason.ToString());
+            // A failed payment carries no transaction; the empty one replaces the item's previous receipt.
+            PurchaseFailed(p.definition.id, reason.ToString(), new PurchasingItemTransaction());
         }
 
         /// <summary>

@@ -33,7 +33,7 @@ namespace Renvetra.Topaz.Unity.Managers
         private static bool _initialized = false;
         private static bool _gemsInit = false;
         /// <summary>
-        /// True from Init until the end of InitModules. While it is set, IterateFiles also uploads
+        /// True from Init until the first send succeeds. While it is set, IterateFiles also uploads
         /// saved session files and OnRequestCompleted deletes them and creates the Analytic
         /// GameObject, so that happens only for the first send.
         /// </summary>
@@ -559,12 +559,18 @@ namespace Renvetra.Topaz.Unity.Managers
         }
 
         /// <summary>
-        /// Loads saved files into _message and appends one batch per target: Gems only after a
-        /// successful key validation, Topaz whenever initialized. Both batches share the same
-        /// lists, so the same data is sent twice.
+        /// Closes the current event batch, loads saved files into fresh _message lists and sends one
+        /// batch per target: Gems only after a successful key validation, Topaz whenever
+        /// initialized. Both batches share the same lists, so the same data is sent twice.
         /// </summary>
         internal static void SendDataToServer()
         {
+            EventPool.CreateNewEventBatch();
+            AnalyticsMessage.Message.Clear();
+            _message.EventMessage.Clear();
+            _message.SessionMessage.Clear();
+            _message.TransactionMessage.Clear();
+            _message.CustomSessionMessage.Clear();
             IterateFiles(Settings.PERSISTENT_PATH_FILE);
 
             if (_gemsInit)
@@ -579,8 +585,6 @@ namespace Renvetra.Topaz.Unity.Managers
                     TransactionMessage = _message.TransactionMessage
                 };
 
-                // AnalyticsMessage.Message is never cleared in this class, so each call adds more
-                // batches to the previous ones.
                 AnalyticsMessage.Message.Add(gemsMessage);
             }
 
@@ -704,8 +708,6 @@ namespace Renvetra.Topaz.Unity.Managers
             // The game_start event is queued before the first upload.
             GameStarted();
             SendDataToServer();
-
-			_initProcess = false;
         }
 
         /// <summary>
@@ -729,9 +731,9 @@ namespace Renvetra.Topaz.Unity.Managers
         }
 
         /// <summary>
-        /// On success, deletes the uploaded event and transaction files and starts a fresh event
-        /// batch. Custom session files are deleted only while a session is active, the opposite of
-        /// the condition used when they are read.
+        /// On success, deletes the uploaded event and transaction files. Custom session files are
+        /// deleted only while a session is active, the opposite of the condition used when they are
+        /// read.
         /// </summary>
         private static void OnRequestCompleted()
         {
@@ -743,8 +745,6 @@ namespace Renvetra.Topaz.Unity.Managers
                 {
                     System.IO.File.Delete(file);
                 }
-
-                EventPool.CreateNewEventBatch();
 
                 foreach (string file in System.IO.Directory.GetFiles(Settings.DEFAULT_TRANSACTION_SAVE_PATH))
                 {
@@ -770,6 +770,7 @@ namespace Renvetra.Topaz.Unity.Managers
                     // init, so it exists once.
                     _monoAnalytic = new GameObject("Analytic").AddComponent<AnalyticsManagerObject>();
                     _monoAnalytic.enabled = true;
+                    _initProcess = false;
                 }
             }
             else

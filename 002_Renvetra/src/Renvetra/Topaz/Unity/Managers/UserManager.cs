@@ -208,8 +208,7 @@ namespace Renvetra.Topaz.Unity.Managers
         }
 
         /// <summary>
-        /// Each call adds another AfterSSOLogin listener to the shared SSOAndroid instance, so
-        /// repeated calls fire it more than once per sign-in.
+        /// The shared SSOAndroid instance holds one AfterSSOLogin listener, however often this is called.
         /// </summary>
         public void Auth(string gameId, string redirectUrl, string scope = "profile offline_access")
         {
@@ -220,6 +219,7 @@ namespace Renvetra.Topaz.Unity.Managers
 			IsCanceled = listener.IsCanceled;
 			IsTimeOut = listener.IsTimeOut;
 			IsError = listener.IsError;
+			listener.OnAuthorizationDone.RemoveListener(AfterSSOLogin);
 			listener.OnAuthorizationDone.AddListener(AfterSSOLogin);
         }
 

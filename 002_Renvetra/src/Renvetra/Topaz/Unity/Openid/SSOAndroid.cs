@@ -60,7 +60,8 @@ namespace Renvetra.Topaz.Unity.Openid
         internal void ProcessCallback()
         {
             IsCanceled = IsTimeOut = IsError = false;
-            // Tokens are copied only when both are present; otherwise the previous values stay.
+            AccessToken = RefreshToken = null;
+            // Tokens are copied only when both are present; otherwise none are held.
             if (!_monoScript.IsCanceled && !_monoScript.IsError && !string.IsNullOrEmpty(_monoScript.AccessToken) && !string.IsNullOrEmpty(_monoScript.RefreshToken))
             {
                 UnityEngine.Debug.Log("AFTER LOGIN access token received");

@@ -1,0 +1,165 @@
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Reading a chapter: the book detail through Loading and Engine to the save at its end; the flowchart's rules.</summary>
+public class ReadingTests
+{
+    private const string Book = "book5c49a3fb23d70566979531";
+
+    /// <summary>A player past the tutorial who opened the first book from its detail.</summary>
+    private static App Reading()
+    {
+        var app = new App();
+        for (int i = 0; i < 40 && App.Scene != "HomeLoading"; i++) app.Wait(0.5f);
+        StaticData.GO_TUTORIAL = false;
+        app.Wait(15).Do("call DetailViewer[0].SetUpDetail " + Book).Wait(1).Do("call DetailViewer[0].PlayBook").Wait(20);
+        return app;
+    }
+
+    private static App Taps(App app, int n)
+    {
+        for (int i = 0; i < n; i++) app.Do("tap").Wait(1.5f);
+        return app;
+    }
+
+    /// <summary>From the chapter's start through the name, the chat and the call to the order choice.</summary>
+    private static App ToOrder(App app)
+    {
+        Taps(app, 4).Do("set UserInputViewer[0].InputField.value Anna").Do("call UserInputViewer[0].Submit").Wait(3);
+        Taps(app, 2).Wait(8).Do("call ChatMessageViewer[0].ClickNotif").Wait(3);
+        Taps(app, 1).Do("call ChoiceItem[0].OnChoiceClicked").Wait(3);
+        Taps(app, 2).Wait(3).Do("call FrontCallViewer[0].AcceptPhone").Wait(3);
+        return Taps(app, 2).Wait(2).Do("call ChoiceItem[1].OnChoiceClicked").Wait(6);
+    }
+
+    [Fact]
+    public void AChapterIsReadToItsEndAndTheNextChapterIsSaved()
+    {
+        using (var app = Reading())
+        {
+            Assert.Equal("Engine", App.Scene);
+            Assert.Contains("It is raining over the old town.", App.Labels());
+            ToOrder(app);
+            Assert.Contains("What do you order?", App.Labels());
+            app.Do("call ChoiceItem[0].OnChoiceClicked").Wait(8);                      // Coffee, 2 gems: score + 1
+            Assert.Equal(1, VisnovSaveManager.BookmarkData.GetVariable("score").IntValue);
+            Assert.True(VisnovSaveManager.BookmarkData.GetVariable("brave").BoolValue);  // the chat's "Yes"
+            app.Do("call ImageChoicesItem[1].SelectItem").Do("call ImageChoicesViewer[0].ChooseItem").Wait(5);
+            app.Do("call FullImageViewer[0].ClickButton").Wait(5);
+            Assert.Contains("Good choice, Anna.", App.Labels());                       // If score == 1
+            Taps(app, 4).Do("call EndChapterViewer[0].ClickContinue").Wait(20);
+            Assert.Empty(EngineLoop.Errors);
+            Assert.Contains("vn_platform:save_state", App.Server.Received);
+            Assert.Equal("chTut2", VisnovSaveManager.BookmarkData.LastChapter);
+            Assert.Equal("HomeScreen", App.Scene);
+        }
+    }
+
+    [Fact]
+    public void ATimedChoiceFallsToItsDefaultAndAChapterLeftAtHomeResumesThere()
+    {
+        using (var app = Reading())
+        {
+            ToOrder(app).Wait(12);                                                   // Tea (the default) after 10 s
+            Assert.Equal(0, VisnovSaveManager.BookmarkData.GetVariable("score").IntValue);
+            Assert.Contains("Which coat?", App.Labels());
+            app.Do("call VNMenuViewer[0].BackToHome").Wait(10);
+            Assert.Equal("HomeScreen", App.Scene);
+            app.Do("call DetailViewer[0].SetUpDetail " + Book).Wait(1).Do("call DetailViewer[0].PlayBook").Wait(20);
+            Assert.Equal("Engine", App.Scene);
+            Assert.Equal("CallEnd", VisnovSaveManager.StateData.BlockName);                // the last command that saved its place
+            Assert.Contains("What do you order?", App.Labels());
+            Assert.DoesNotContain("It is raining over the old town.", App.Labels());
+            app.Do("call VNMenuViewer[0].BackToHome").Wait(10);
+            Assert.Equal("HomeScreen", App.Scene);
+        }
+    }
+
+    // ---- the flowchart's rules, on the app's own Flowchart and VisnovController ----
+
+    /// <summary>Plays inline tokens with the given variables; returns the dialogs said and whether the chapter ended.</summary>
+    private static List<string> Play(string tokens, string vars, out bool ended)
+    {
+        EngineLoop.Reset();
+        var chapter = JsonConvert.DeserializeObject<Chapter>("{\"Id\":\"c1\",\"TokenList\":[" + tokens.Replace('\'', '"') + "]}");
+        AssetsManager.Chapter = chapter;
+        VisnovSaveManager.BookmarkData = new BookmarkData { StateData = new VisnovStateData(), TempVar = JsonConvert.DeserializeObject<List<Variable>>(vars.Replace('\'', '"')) };
+        var go = new GameObject("Engine");
+        var vn = go.AddComponent<VisnovController>();
+        vn.Flowchart = go.AddComponent<Flowchart>();
+        vn.Flowchart.CreateFlowchart(chapter);
+        var audio = go.AddComponent<AudioManager>();                                 // the end of a chapter stops the sounds
+        foreach (var f in typeof(AudioManager).GetFields().Where(f => f.FieldType == typeof(AudioSource))) f.SetValue(audio, go.AddComponent<AudioSource>());
+        var said = new List<string>();
+        bool end = false;
+        vn.OnSayExecuted += s => { said.Add(s.Dialog); vn.PlayNextCommand(); };
+        vn.OnSetVariable += v => { VisnovSaveManager.SetVariable(v); vn.PlayNextCommand(); };
+        vn.OnChapterEnded += () => end = true;
+        vn.PlayBlock(vn.Flowchart.FirstBlock);
+        ended = end;
+        return said;
+    }
+
+    private static string Say(string text, string block = "Main", bool end = false)
+    {
+        return "{'Type':'Say','BlockName':'" + block + "','CharacterName':'[Narration]','ExpressionName':'default','Dialog':'" + text + "','IsEndChapter':" + (end ? "true" : "false") + "}";
+    }
+
+    private static string If(int level, string name, int varType, int op, string value)
+    {
+        return "{'Type':'If','BlockName':'Main','IndentLevel':" + level + ",'VariableName':'" + name + "','VarType':" + varType + ",'OperatorType':" + op + "," + value + "}";
+    }
+
+    private static string Mark(string type, int level, bool end = false)
+    {
+        return "{'Type':'" + type + "','BlockName':'Main','IndentLevel':" + level + ",'IsEndChapter':" + (end ? "true" : "false") + "}";
+    }
+
+    private const string Vars = "[{'Name':'score','Type':1,'IntValue':3},{'Name':'name','Type':0,'StringValue':'Anna'},{'Name':'brave','Type':2,'BoolValue':true}]";
+
+    [Theory]
+    [InlineData(3, "outer,inner-true,after")]
+    [InlineData(5, "outer,inner-false,after")]
+    [InlineData(9, "outer-false")]
+    public void IfElseEndChooseTheirBranchAtEachLevel(int score, string expected)
+    {
+        // If score <= 5 { say outer; If score == 3 {inner-true} Else {inner-false} End; say after } Else { outer-false } End(end of chapter)
+        string tokens = string.Join(",", If(0, "score", 1, 4, "'IntValue':5"), Say("outer"), If(1, "score", 1, 0, "'IntValue':3"),
+            Say("inner-true"), Mark("Else", 1), Say("inner-false"), Mark("End", 1), Say("after"), Mark("Else", 0), Say("outer-false"), Mark("End", 0, true));
+        List<string> said = Play(tokens, Vars.Replace("'IntValue':3", "'IntValue':" + score), out bool ended);
+        Assert.Equal(expected, string.Join(",", said));
+        Assert.True(ended);
+    }
+
+    [Fact]
+    public void StringAndBoolConditionsAndJumpsFollowTheVariables()
+    {
+        string tokens = string.Join(",", If(0, "name", 0, 1, "'StringValue':'Anna'"), Say("not anna"), Mark("End", 0),
+            "{'Type':'SetVariable','BlockName':'Main','VarName':'brave','VarType':2,'Operator':0,'BoolValue':false}",
+            If(0, "brave", 2, 0, "'BoolValue':false"), "{'Type':'Jump','BlockName':'Main','TargetRoute':'Shy'}", Mark("End", 0),
+            Say("brave", "Main", true), Say("shy", "Shy", true));
+        List<string> said = Play(tokens, Vars, out bool ended);
+        Assert.Equal(new[] { "shy" }, said);
+        Assert.True(ended);
+    }
+
+    [Theory]
+    [InlineData(0, 4, 4)]
+    [InlineData(1, 4, 7)]
+    [InlineData(2, 4, -1)]
+    [InlineData(3, 4, 12)]
+    [InlineData(4, 2, 1)]
+    public void SetVariableAppliesItsOperatorToInts(int op, int value, int expected)
+    {
+        VisnovSaveManager.BookmarkData = new BookmarkData { TempVar = JsonConvert.DeserializeObject<List<Variable>>(Vars.Replace('\'', '"')) };
+        VisnovSaveManager.SetVariable(new SetVariable { VarName = "score", VarType = 1, Operator = op, IntValue = value });
+        VisnovSaveManager.SetVariable(new SetVariable { VarName = "name", VarType = 0, Operator = 0, StringValue = "Bo" });
+        VisnovSaveManager.SetVariable(new SetVariable { VarName = "brave", VarType = 2, Operator = 0, BoolValue = false });
+        Assert.Equal(expected, VisnovSaveManager.BookmarkData.GetVariable("score").IntValue);
+        Assert.Equal("Bo", VisnovSaveManager.BookmarkData.GetVariable("name").StringValue);
+        Assert.False(VisnovSaveManager.BookmarkData.GetVariable("brave").BoolValue);
+    }
+}
