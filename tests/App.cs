@@ -43,10 +43,24 @@ public sealed class App : IDisposable
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", DataDir);
         Environment.SetEnvironmentVariable("UNITY_URL_MAP", null);
         PlayerPrefs.Reload();
-        // A new process of the app starts without the connection and the ads SDK of the last one.
-        typeof(Renvetra.Framework.Pattern.Singleton<APIConnector>).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        FreshStatics();
         typeof(UnityEngine.Monetization.Monetization).GetProperty("isInitialized").SetValue(null, false);
         Host.Start(Port);
+    }
+
+    /// <summary>A new process of the app: every static of the game assembly back to what the program loads.</summary>
+    private static void FreshStatics()
+    {
+        Assembly game = typeof(HomeDataManager).Assembly;
+        var types = game.GetTypes().Where(t => !t.ContainsGenericParameters).ToList();
+        types.AddRange(game.GetTypes().Select(t => t.BaseType)
+            .Where(b => b != null && b.IsGenericType && !b.ContainsGenericParameters && b.GetGenericTypeDefinition().Assembly == game));
+        foreach (Type t in types.Distinct())
+        {
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                if (!f.IsLiteral) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+            if (t.TypeInitializer != null) t.TypeInitializer.Invoke(null, null);
+        }
     }
 
     public App Wait(float seconds) { Host.Wait(seconds); return this; }

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using UnityEngine.Purchasing;
 using Xunit;
 
@@ -9,9 +8,6 @@ public class ShopTests
     /// <summary>A new player who skipped the tutorial, on the home screen (as HomeTests starts).</summary>
     private static App Home()
     {
-        // A new app process starts the store anew: the purchasing manager is a plain static.
-        typeof(Renvetra.Framework.Core.BaseManager<Renvetra.Framework.Purchasing.PurchasingManager>)
-            .GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         var app = new App();
         Assert.True(app.WaitFor(() => App.Scene == "HomeLoading"));
         StaticData.GO_TUTORIAL = false;
