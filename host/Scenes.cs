@@ -120,7 +120,12 @@ public static class Scenes
         Root<ExitViewer>().Container = PopUp(Root<ExitViewer>(), "Exit", true);
         Root<RateViewer>().Container = PopUp(Root<RateViewer>(), "Rate", false);
         Root<ErrorViewer>().Container = PopUp(Root<ErrorViewer>(), "Error", false);
-        PopUp(Root<DetailViewer>(), "Detail", true);
+        Opener(Root<DetailViewer>(), PopUp(Root<DetailViewer>(), "Detail", true));
+        // The bookmark notice: off until shown, its close turns it off again.
+        var detail = Root<DetailViewer>();
+        detail.BookmarkSuccess = PopUp(detail, "BookmarkSuccess", false, "BookmarkNotifLabel");
+        Child<UIPlayTween>(detail, "BookmarkTween").tweenTarget = detail.BookmarkSuccess;
+        detail.BookmarkTween.disableWhenFinished = AnimationOrTween.DisableCondition.DisableAfterReverse;
     }
 
     private static void HomeScreenShopFields()
@@ -152,6 +157,12 @@ public static class Scenes
 
     private static void HomeScreenAccountFields()
     {
+        // The relogin pop-up: off until its open tween plays it on.
+        var open = Child<UIPlayTween>(Child<ReloginOptViewer>(Root<LoginTimerListener>(), "Viewer"), "OpenTween");
+        open.tweenTarget = new GameObject("Relogin");
+        open.tweenTarget.transform.SetParent(open.transform.parent, false);
+        open.tweenTarget.SetActive(false);
+        open.ifDisabledOnPlay = AnimationOrTween.EnableCondition.EnableThenPlay;
     }
 
     private static void LoadingFields()

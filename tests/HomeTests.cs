@@ -117,4 +117,32 @@ public class HomeTests
             Assert.Contains(App.Scene, new[] { "Loading", "Engine" });
         }
     }
+
+    [Fact]
+    public void ABookmarkSetInTheDetailIsListedWhenTheDetailCloses()
+    {
+        using (var app = Home())
+        {
+            var detail = App.Get<DetailViewer>();
+            app.Do("call DetailViewer[0].SetUpDetail bookGarden");
+            detail.BackListener.gameObject.SetActive(true);
+            app.Do("set DetailViewer[0].Bookmark.value True").Do("call DetailViewer[0].ClickBookmark").Wait(1);
+            Assert.Equal("Ditambahkan ke Bookmark", detail.BookmarkNotifLabel.text);
+            app.Do("key Escape").Wait(1);
+            Assert.False(detail.BackListener.gameObject.activeSelf);
+            Assert.Contains(EngineLoop.Live(typeof(BookmarkItem)).Cast<BookmarkItem>(), b => b.gameObject.activeSelf && b.BookId == "bookGarden");
+        }
+    }
+
+    [Fact]
+    public void FollowingOnInstagramGivesItsRewardOnReturnAndHidesTheBadge()
+    {
+        using (var app = Home())
+        {
+            app.Do("call FollowUsViewer[0].ClickInstagram").Wait(1);
+            Assert.Equal("Terima kasih sudah mengikuti Instagram kami", App.Get<RewardViewer>().Description.text);
+            Assert.Equal(11, PlayerDataManager.Data.Gem);
+            Assert.False(App.Get<FollowUsViewer>().IGGem.activeSelf);
+        }
+    }
 }

@@ -10,13 +10,17 @@ public class ReadingTests
     private const string Book = "book5c49a3fb23d70566979531";
 
     /// <summary>A player past the tutorial who opened the first book from its detail.</summary>
-    private static App Reading()
+    private static App Reading(string book = Book)
     {
         var app = new App();
         for (int i = 0; i < 40 && App.Scene != "HomeLoading"; i++) app.Wait(0.5f);
         StaticData.GO_TUTORIAL = false;
-        app.Wait(15).Do("call DetailViewer[0].SetUpDetail " + Book).Wait(1).Do("call DetailViewer[0].PlayBook").Wait(20);
-        return app;
+        return Open(app.Wait(15), book);
+    }
+
+    private static App Open(App app, string book)
+    {
+        return app.Do("call DetailViewer[0].SetUpDetail " + book).Wait(1).Do("call DetailViewer[0].PlayBook").Wait(20);
     }
 
     private static App Taps(App app, int n)
@@ -68,12 +72,36 @@ public class ReadingTests
             Assert.Contains("Which coat?", App.Labels());
             app.Do("call VNMenuViewer[0].BackToHome").Wait(10);
             Assert.Equal("HomeScreen", App.Scene);
-            app.Do("call DetailViewer[0].SetUpDetail " + Book).Wait(1).Do("call DetailViewer[0].PlayBook").Wait(20);
+            Open(app, Book);
             Assert.Equal("Engine", App.Scene);
             Assert.Equal("CallEnd", VisnovSaveManager.StateData.BlockName);                // the last command that saved its place
             Assert.Contains("What do you order?", App.Labels());
             Assert.DoesNotContain("It is raining over the old town.", App.Labels());
             app.Do("call VNMenuViewer[0].BackToHome").Wait(10);
+            Assert.Equal("HomeScreen", App.Scene);
+        }
+    }
+
+    [Fact]
+    public void TheQuestionsAnswersAreSaved()
+    {
+        using (var app = Reading("bookNightTrain"))
+        {
+            Taps(app, 1).Do("call ChoiceItem[0].OnChoiceClicked").Wait(3);
+            Taps(app, 2).Do("call EndChapterViewer[0].ClickContinue").Wait(20);
+            Taps(Open(app, "bookNightTrain"), 3).Do("call EndChapterViewer[0].ClickContinue").Wait(1);
+            app.Do("call QuestionPopUpViewer[0].Agree").Wait(3);
+            foreach (string answer in new[] { "Yes", "Nobody" })
+            {
+                var items = EngineLoop.Live(typeof(QuestChoiceItem)).Cast<QuestChoiceItem>().ToList();
+                app.Do("call QuestChoiceItem[" + items.FindIndex(q => q.gameObject.activeInHierarchy && q.ChoiceText.text == answer) + "].ChooseAnswer").Wait(1);
+            }
+            app.Wait(20);
+            QuestionResult result = VisnovSaveManager.BookmarkData.QuestionResult;
+            Assert.Equal("chTrain2", result.ChapterId);
+            Assert.Equal(new[] { "Yes", "Nobody" }, result.Answers);
+            Assert.Equal(new[] { 0, 1 }, result.AnswerIndex);
+            Assert.Equal(1, StaticData.QUESTION_REWARD);                                  // the server saw them at the chapter's end
             Assert.Equal("HomeScreen", App.Scene);
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
@@ -99,6 +100,28 @@ public class ShopTests
             Assert.Equal(sent + 1, Sent("purchase_iap"));
             Assert.Equal(gems + 15, PlayerDataManager.Data.Gem);
             Assert.Equal("HomeScreen", App.Scene);
+        }
+    }
+
+    /// <summary>The tutorial chapter from its book's detail, at its order choice (Coffee: 2 gems).</summary>
+    private static App AtOrder(App app)
+    {
+        app.Do("call DetailViewer[0].SetUpDetail book5c49a3fb23d70566979531").Wait(1).Do("call DetailViewer[0].PlayBook").Wait(20);
+        return app.Do("call VisnovController[0].PlayBlock Order").Wait(3);
+    }
+
+    [Fact]
+    public void APremiumChoiceWithEnoughGemsIsChargedOnceAndPlaysItsRoute()
+    {
+        using (var app = AtOrder(Home()))
+        {
+            System.Console.WriteLine(string.Join("|", App.Labels()));
+            int gems = PlayerDataManager.Data.Gem;
+            app.Do("call ChoiceItem[0].OnChoiceClicked").Wait(8);
+            System.Console.WriteLine(string.Join("|", App.Labels()));
+            Assert.Equal(gems - 2, PlayerDataManager.Data.Gem);
+            Assert.Equal(1, VisnovSaveManager.BookmarkData.GetVariable("score").IntValue);
+            Assert.Empty(EngineLoop.Errors);
         }
     }
 }

@@ -75,6 +75,7 @@ public class FollowUsController : MonoBehaviour
     private void SuccessFollowFB(JObject result)
     {
         PlayerDataManager.Data.HasFollowFB = true;
+        Viewer.HideFBGem();
 
         // Read before UpdateGemEnergy; a missing reward field throws here and the counters are not
         // updated.
@@ -126,6 +127,7 @@ public class FollowUsController : MonoBehaviour
     private void SuccessFollowIG(JObject result)
     {
         PlayerDataManager.Data.HasFollowIG = true;
+        Viewer.HideIGGem();
 
         int reward_type = (int)result["reward"]["type"];
         int reward_num = (int)result["reward"]["num"];

@@ -168,9 +168,9 @@ public class GeneralSettingUIListener : MonoBehaviour {
         LocalStorageRepository.SetInt("fl_bind", 1);
         LocalStorageRepository.SetString("u_mail", (string)obj["email"]);
         LocalStorageRepository.SetString("gu_id", (string)obj["id"]);
-        // Only an explicit isNewUser false skips the tutorial; a missing field leaves the flag
+        // Only an explicit is_new_user false skips the tutorial; a missing field leaves the flag
         // unchanged.
-        if (obj["isNewUser"] != null && !(bool)obj["isNewUser"])
+        if (obj["is_new_user"] != null && !(bool)obj["is_new_user"])
         {
             StaticData.GO_TUTORIAL = false;
         }

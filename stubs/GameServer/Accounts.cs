@@ -31,9 +31,18 @@ namespace GameServer
                 return valid ? Json(new JObject()) : Json(new JObject { ["error"] = "invalid_key" }, 401);
             }
             if (path.EndsWith("/index/SendMetricsMultiple"))
-                return Parse(body) != null ? Json(new JObject()) : Json(new JObject { ["error"] = "invalid_body" }, 400);
+            {
+                var metrics = Parse(body);
+                if (metrics == null)
+                    return Json(new JObject { ["error"] = "invalid_body" }, 400);
+                Metrics.Add(metrics);
+                return Json(new JObject());
+            }
             return null;
         }
+
+        /// <summary>The analytics uploads received (SendMetricsMultiple bodies), oldest first.</summary>
+        public readonly System.Collections.Generic.List<JObject> Metrics = new System.Collections.Generic.List<JObject>();
 
         private static JObject Parse(string body)
         {
