@@ -152,7 +152,11 @@ public static class Scenes
         Pool<UISprite>(carousel, "DotBGPool");
         carousel.DotBGs = new System.Collections.Generic.List<GameObject>();
         Items<UIWidget>(carousel, "FeaturedImages", 3);
-        Root<OfferViewer>().Container = Closed(Root<OfferViewer>(), "Container");
+        // The offer pop-up: closed at first; its close tween turns it off.
+        var offer = Root<OfferViewer>();
+        offer.Container = Closed(offer, "Container");
+        Child<UIPlayTween>(offer, "CloseTween").tweenTarget = offer.Container;
+        offer.CloseTween.disableWhenFinished = AnimationOrTween.DisableCondition.DisableAfterForward;
     }
 
     private static void HomeScreenAccountFields()

@@ -1,11 +1,14 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
+using Renvetra.Framework.Connectivity;
+using AGT = Renvetra.Framework.Core.AGT;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Renvetra ID sign-in and binding, sign-out, the relogin prompt and the Topaz analytics uploads.</summary>
+/// <summary>Renvetra ID sign-in and binding, sign-out, the relogin prompt, the Topaz analytics uploads and connectivity.</summary>
 public class AccountTests : IDisposable
 {
     private readonly string _dir = Path.Combine(Path.GetTempPath(), "renvetra-account-" + Guid.NewGuid().ToString("N"));
@@ -17,6 +20,7 @@ public class AccountTests : IDisposable
     {
         Environment.SetEnvironmentVariable("UNITY_SSO_ACCOUNT", null);
         App.Server.Clock = () => DateTime.UtcNow;
+        Application.reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
     }
 
     private App Start() { return new App(_dir); }
@@ -144,6 +148,24 @@ public class AccountTests : IDisposable
             App.Get<ReloginOptViewer>().ClickLogin();
             app.Wait(5);
             Assert.Equal("HomeScreen", App.Scene);
+        }
+    }
+
+    [Fact]
+    public void ConnectivityReportsEachChangeOfTheDevicesNetworkOnce()
+    {
+        using (var app = Start().Wait(1))
+        {
+            var reported = new List<ConnectivityState>();
+            AGT.Connectivity.Init();
+            AGT.Connectivity.OnConnectivityStateChanged += reported.Add;
+            Assert.True(AGT.Connectivity.IsConnected);
+            Application.reachability = NetworkReachability.NotReachable;
+            app.Wait(7);
+            Assert.False(AGT.Connectivity.IsConnected);
+            Application.reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            app.Wait(4);
+            Assert.Equal(new[] { ConnectivityState.NotConnected, ConnectivityState.Connected }, reported.ToArray());
         }
     }
 }

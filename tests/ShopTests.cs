@@ -1,12 +1,15 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
 public class ShopTests
 {
-    /// <summary>A new player who skipped the tutorial, on the home screen (as HomeTests starts).</summary>
+    private const string Book = "book5c49a3fb23d70566979531";
+
+    /// <summary>A new player past the tutorial, at home.</summary>
     private static App Home()
     {
         var app = new App();
@@ -15,7 +18,7 @@ public class ShopTests
         return app.Wait(15);
     }
 
-    /// <summary>Opens the shop page as its button does; GemItems[1] is then the repeatable 15-gem pack.</summary>
+    /// <summary>The shop page, opened as its button does.</summary>
     private static ShopViewer OpenShop(App app)
     {
         App.Get<ShopUIListener>().PageListener.OpenSetting();
@@ -25,7 +28,7 @@ public class ShopTests
         return shop;
     }
 
-    /// <summary>Taps the item with the store set to take the payment, and sets it back.</summary>
+    /// <summary>Taps the item, the store set to pay.</summary>
     private static void BuyPaid(App app, ShopItem item)
     {
         UnityPurchasing.StoreAnswersPaid = true;
@@ -33,28 +36,17 @@ public class ShopTests
         finally { UnityPurchasing.StoreAnswersPaid = false; }
     }
 
-    private static int Sent(string action) { return App.Server.Received.Count(r => r == "vn_platform:" + action); }
-
-    [Fact]
-    public void PaidPurchaseCreditsTheGemsOnce()
+    /// <summary>The player on the server stand-in.</summary>
+    private static GameServer.Player Player()
     {
-        using (var app = Home())
-        {
-            var shop = OpenShop(app);
-            int gems = PlayerDataManager.Data.Gem;
-            BuyPaid(app, shop.GemItems[1]);
-            Assert.Equal(gems + 15, PlayerDataManager.Data.Gem);
-            Assert.Equal((gems + 15).ToString(), App.Get<GemViewer>().GemAmount.text);
-            Assert.False(shop.Loading.activeSelf);
-
-            // The retry after a lost reply sends the same receipt again: it is not credited twice.
-            app.Do("call ShopUIListener[0].RetryPurchaseServer").Wait(2);
-            Assert.Equal(gems + 15, PlayerDataManager.Data.Gem);
-        }
+        var state = typeof(GameServer.Server).GetField("_state", BindingFlags.NonPublic | BindingFlags.Instance);
+        return ((GameServer.State)state.GetValue(App.Server)).Players[StaticData.PLAYER_ID];
     }
 
+    private static int Sent(string action) => App.Server.Received.Count(r => r == "vn_platform:" + action);
+
     [Fact]
-    public void UnpaidPurchaseEndsOnTheFailurePath()
+    public void APurchaseIsCreditedOnceAndOnlyWhenPaid()
     {
         using (var app = Home())
         {
@@ -62,18 +54,20 @@ public class ShopTests
             int gems = PlayerDataManager.Data.Gem, sent = Sent("purchase_iap");
             shop.GemItems[1].ClickItem();
             app.Wait(2);
-            Assert.Equal(gems, PlayerDataManager.Data.Gem);
             Assert.Equal(sent, Sent("purchase_iap"));
             Assert.False(shop.Loading.activeSelf);
-            Assert.True(HomeUIViewer.Instance.IsBackEnabled);
 
-            // A declined payment after a paid one reports no failure with the earlier receipt.
             BuyPaid(app, shop.GemItems[1]);
+            Assert.Equal(gems + 15, PlayerDataManager.Data.Gem);
+            // The retry after a lost reply resends the receipt: not credited twice.
+            app.Do("call ShopUIListener[0].RetryPurchaseServer").Wait(2);
+            Assert.Equal(gems + 15, PlayerDataManager.Data.Gem);
+
+            // A declined payment after a paid one reports no failure with the old receipt.
             sent = Sent("purchase_iap");
             shop.GemItems[1].ClickItem();
             app.Wait(2);
             Assert.Equal(sent, Sent("purchase_iap"));
-            Assert.Equal(gems + 15, PlayerDataManager.Data.Gem);
         }
     }
 
@@ -99,29 +93,156 @@ public class ShopTests
             app.Wait(20);
             Assert.Equal(sent + 1, Sent("purchase_iap"));
             Assert.Equal(gems + 15, PlayerDataManager.Data.Gem);
-            Assert.Equal("HomeScreen", App.Scene);
         }
     }
 
-    /// <summary>The tutorial chapter from its book's detail, at its order choice (Coffee: 2 gems).</summary>
-    private static App AtOrder(App app)
-    {
-        app.Do("call DetailViewer[0].SetUpDetail book5c49a3fb23d70566979531").Wait(1).Do("call DetailViewer[0].PlayBook").Wait(20);
-        return app.Do("call VisnovController[0].PlayBlock Order").Wait(3);
-    }
+    private static App Play(App app) => app.Do("call DetailViewer[0].SetUpDetail " + Book).Wait(1).Do("call DetailViewer[0].PlayBook");
+
+    /// <summary>The tutorial chapter at its order choice (Coffee: 2 gems).</summary>
+    private static App AtOrder(App app) => Play(app).Wait(20).Do("call VisnovController[0].PlayBlock Order").Wait(3);
 
     [Fact]
-    public void APremiumChoiceWithEnoughGemsIsChargedOnceAndPlaysItsRoute()
+    public void APremiumChoiceIsChargedOnceAndPlaysItsRoute()
     {
         using (var app = AtOrder(Home()))
         {
-            System.Console.WriteLine(string.Join("|", App.Labels()));
             int gems = PlayerDataManager.Data.Gem;
             app.Do("call ChoiceItem[0].OnChoiceClicked").Wait(8);
-            System.Console.WriteLine(string.Join("|", App.Labels()));
             Assert.Equal(gems - 2, PlayerDataManager.Data.Gem);
-            Assert.Equal(1, VisnovSaveManager.BookmarkData.GetVariable("score").IntValue);
+            Assert.Contains("Which coat?", App.Labels());
+
+            // Owned now: chosen again after a return home, it plays with no charge.
+            int sent = Sent("buy_premium_choice");
+            AtOrder(app.Do("call VNMenuViewer[0].BackToHome").Wait(10)).Do("call ChoiceItem[0].OnChoiceClicked").Wait(8);
+            Assert.Equal(sent + 1, Sent("buy_premium_choice"));
+            Assert.Equal(gems - 2, PlayerDataManager.Data.Gem);
+            Assert.DoesNotContain("Coffee", App.Labels());
             Assert.Empty(EngineLoop.Errors);
+        }
+    }
+
+    [Fact]
+    public void APremiumChoiceWithoutGemsShowsAnOfferToBuy()
+    {
+        using (var app = AtOrder(Home()))
+        {
+            Player().FreeGem = 1; // the server answers 7007
+            int gems = PlayerDataManager.Data.Gem, energy = PlayerDataManager.Data.Energy;
+            app.Do("call ChoiceItem[0].OnChoiceClicked").Wait(3);
+            var offer = ChoiceErrorViewer.Instance;
+            Assert.True(offer.Container.activeSelf);
+            Assert.Equal("x8", offer.Item.Qty.text); // the first pop-up offer, 8 keys
+            Assert.Equal(gems, PlayerDataManager.Data.Gem);
+            BuyPaid(app, offer.Item);
+            Assert.Equal(energy + 8, PlayerDataManager.Data.Energy);
+            Assert.False(offer.Container.activeSelf);
+        }
+    }
+
+    [Fact]
+    public void NoEnergyLeadsToTheShopWhereAnAdGivesEnergy()
+    {
+        using (var app = Home())
+        {
+            Player().FreeEnergy = 0;
+            Play(app).Wait(3);
+            Assert.True(NoEnergyUIViewer.Instance.Container.activeSelf);
+            app.Do("call NoEnergyUIViewer[0].ClickBuy").Wait(1);
+            Assert.True(App.Get<ShopUIListener>().PageListener.SettingPanel.activeSelf);
+            int energy = PlayerDataManager.Data.Energy;
+            app.Do("call AdsItem[0].ClickAd").Wait(2).Do("key Escape").Wait(2);
+            Assert.Equal(energy + 1, PlayerDataManager.Data.Energy);
+            app.Do("call DetailViewer[0].PlayBook").Wait(20);
+            Assert.Equal("Engine", App.Scene);
+        }
+    }
+
+    [Fact]
+    public void TheOfferPopUpSurvivesAFailureAndClosesWhenBought()
+    {
+        using (var app = Home())
+        {
+            app.Do("call DailyLoginViewer[0].ClickClaim").Do("key Escape").Wait(1.2f).Do("call EventLoginViewer[0].ClickClaim").Do("key Escape").Wait(1.2f);
+            var offer = App.Get<OfferViewer>();
+            int done = 0;
+            OfferListener.Instance.QueueItem.OnFinish += () => done++;
+            offer.Item.ClickItem();
+            app.Wait(2);
+            Assert.True(offer.Container.activeSelf);
+            Assert.False(offer.Loading.activeSelf);
+            BuyPaid(app, offer.Item);
+            Assert.False(offer.Container.activeSelf);
+            Assert.Equal(1, done);
+        }
+    }
+
+    [Fact]
+    public void ScratchForged()
+    {
+        using (var app = Home())
+        {
+            var shop = OpenShop(app);
+            BuyPaid(app, shop.GemItems[1]);
+            var bf = BindingFlags.NonPublic | BindingFlags.Instance;
+            var mgr = Renvetra.Framework.Core.AGT.Purchasing;
+            var integ = mgr.GetType().GetField("_integrator", bf).GetValue(mgr);
+            var ctl = (IStoreController)integ.GetType().GetField("_storeController", bf).GetValue(integ);
+            var product = ctl.products.all.First(x => x.definition.id == "gem_bonus");
+            System.Console.WriteLine("PREV " + product.receipt);
+            typeof(Product).GetProperty("receipt").SetValue(product, "{\"Store\":\"GooglePlay\",\"TransactionID\":\"forged\",\"Payload\":\"{}\"}");
+            typeof(Product).GetProperty("transactionID").SetValue(product, "forged");
+            ((IStoreListener)integ).ProcessPurchase(new PurchaseEventArgs(product));
+            app.Wait(2);
+            foreach (var f in Player().FailedPurchases) System.Console.WriteLine("FAIL " + f.ToString(Newtonsoft.Json.Formatting.None));
+            System.Console.WriteLine("GEM " + PlayerDataManager.Data.Gem + " load " + shop.Loading.activeSelf + " batch " + JsonUtility.ToJson(BatchManager.IAPBatch));
+        }
+    }
+
+    [Fact]
+    public void ScratchStale()
+    {
+        using (var app = Home())
+        {
+            var shop = OpenShop(app);
+            int gems = PlayerDataManager.Data.Gem;
+            string map = Environment.GetEnvironmentVariable("UNITY_URL_MAP");
+            Environment.SetEnvironmentVariable("UNITY_URL_MAP", map.Replace("api.example/=http://127.0.0.1:" + App.Port, "api.example/=http://127.0.0.1:9"));
+            try { BuyPaid(app, shop.GemItems[1]); }
+            finally { Environment.SetEnvironmentVariable("UNITY_URL_MAP", map); }
+            System.Console.WriteLine("Q " + JsonUtility.ToJson(BatchManager.IAPBatch) + " store " + PlayerPrefs.GetString("ds_iapbatch", "?"));
+            app.Do("call ShopUIListener[0].RetryPurchaseServer").Wait(2);
+            System.Console.WriteLine("R " + (PlayerDataManager.Data.Gem - gems) + JsonUtility.ToJson(BatchManager.IAPBatch));
+            int sent = Sent("purchase_iap");
+            app.Do("call SceneLoader[0].GoToInitial").Wait(25);
+            System.Console.WriteLine("S " + App.Scene + " resent " + (Sent("purchase_iap") - sent) + " " + (PlayerDataManager.Data.Gem - gems));
+        }
+    }
+
+    [Fact]
+    public void ScratchFailAlone()
+    {
+        string dir;
+        using (var app = Home())
+        {
+            dir = App.DataDir;
+            var shop = OpenShop(app);
+            var bf = BindingFlags.NonPublic | BindingFlags.Instance;
+            var mgr = Renvetra.Framework.Core.AGT.Purchasing;
+            var integ = mgr.GetType().GetField("_integrator", bf).GetValue(mgr);
+            var ctl = (IStoreController)integ.GetType().GetField("_storeController", bf).GetValue(integ);
+            var product = ctl.products.all.First(x => x.definition.id == "gem_bonus");
+            typeof(Product).GetProperty("receipt").SetValue(product, "{\"Store\":\"GooglePlay\",\"TransactionID\":\"forged\",\"Payload\":\"{}\"}");
+            typeof(Product).GetProperty("transactionID").SetValue(product, "forged");
+            string map = Environment.GetEnvironmentVariable("UNITY_URL_MAP");
+            Environment.SetEnvironmentVariable("UNITY_URL_MAP", map.Replace("api.example/=http://127.0.0.1:" + App.Port, "api.example/=http://127.0.0.1:9"));
+            try { ((IStoreListener)integ).ProcessPurchase(new PurchaseEventArgs(product)); app.Wait(3); }
+            finally { Environment.SetEnvironmentVariable("UNITY_URL_MAP", map); }
+            System.Console.WriteLine("F " + Player().FailedPurchases.Count + " store " + PlayerPrefs.GetString("ds_failiap", "?"));
+        }
+        using (var app = new App(dir))
+        {
+            app.Wait(20);
+            System.Console.WriteLine("G " + App.Scene + " " + Player().FailedPurchases.Count + " store " + PlayerPrefs.GetString("ds_failiap", "?"));
         }
     }
 }

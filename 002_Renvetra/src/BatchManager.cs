@@ -163,6 +163,7 @@ public static class BatchManager
 
     public static void RemoveIAPBatch()
     {
+        IAPBatch.IapId = string.Empty;
         LocalStorageRepository.SetString("ds_iapbatch", string.Empty);
     }
 

@@ -49,38 +49,36 @@ public class ChoiceErrorViewer : MonoBehaviour {
     //--------------------------- PUBLIC ---------------------------//
     public void ShowMessage(string msg) {
         bool isSpecial = false;
-        // SpecialPopUp and SpecialShop are read with the same index, so they must stay the same
-        // length and order.
         for(int i = 0; i < IAPDataManager.SpecialPopUp.Count; i++) {
             if(IAPDataManager.SpecialPopUp[i].IsAvailable) {
                 // Type 6 offers are marked triggered as soon as they are shown.
-                if(IAPDataManager.SpecialShop[i].Type == 6) {
-                    IAPDataManager.SpecialShop[i].IsTriggered = true;
+                if(IAPDataManager.SpecialPopUp[i].Type == 6) {
+                    IAPDataManager.SpecialPopUp[i].IsTriggered = true;
                 }
-                Item.SetId(IAPDataManager.SpecialShop[i].CodeIAP);
+                Item.SetId(IAPDataManager.SpecialPopUp[i].CodeIAP);
                 // Only the first reward entry sets the displayed quantity, so Reward must hold at
                 // least one item.
-                Item.SetQty(IAPDataManager.SpecialShop[i].Reward[0].Num);
+                Item.SetQty(IAPDataManager.SpecialPopUp[i].Reward[0].Num);
 
-                PurchasingItem item = MyIAP.Instance.GetItem(IAPDataManager.SpecialShop[i].CodeIAP);
+                PurchasingItem item = MyIAP.Instance.GetItem(IAPDataManager.SpecialPopUp[i].CodeIAP);
                 // With no store item loaded, the price from the previous offer stays on the card.
                 if(item != null) {
                     Item.SetPrice(item.Metadata.Currency, item.Metadata.PriceString);
                 } 
 
-                if(!string.IsNullOrEmpty(IAPDataManager.SpecialShop[i].BonusTxt)) {
+                if(!string.IsNullOrEmpty(IAPDataManager.SpecialPopUp[i].BonusTxt)) {
                     Item.SetLimitedOffer(true);
-                    Item.SetBonus(IAPDataManager.SpecialShop[i].BonusTxt);
+                    Item.SetBonus(IAPDataManager.SpecialPopUp[i].BonusTxt);
                 } else {
                     Item.SetLimitedOffer(false);
                 }
-                if(!string.IsNullOrEmpty(IAPDataManager.SpecialShop[i].Timer)) {
-                    Item.SetTimer(IAPDataManager.SpecialShop[i].Timer);
+                if(!string.IsNullOrEmpty(IAPDataManager.SpecialPopUp[i].Timer)) {
+                    Item.SetTimer(IAPDataManager.SpecialPopUp[i].Timer);
                 } else {
                     Item.SetTimer(string.Empty);
                 }
-                if(!string.IsNullOrEmpty(IAPDataManager.SpecialShop[i].IconLink)) {
-                    Item.DownloadIcon(IAPDataManager.SpecialShop[i].IconLink);
+                if(!string.IsNullOrEmpty(IAPDataManager.SpecialPopUp[i].IconLink)) {
+                    Item.DownloadIcon(IAPDataManager.SpecialPopUp[i].IconLink);
                 }
                 Item.OnClickBuy = BuyItem;
                 isSpecial = true;

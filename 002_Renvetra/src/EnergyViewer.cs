@@ -98,8 +98,8 @@ public class EnergyViewer : MonoBehaviour {
     }
 
     /// <summary>
-    /// The countdown only restarts when CoolDown is positive. Otherwise the timer label is cleared,
-    /// while _timeLeft keeps its previous value.
+    /// The countdown only restarts when CoolDown is positive. Otherwise it stops and the timer label
+    /// is cleared.
     /// </summary>
     public void CalculateTimer() {
         if (PlayerDataManager.Data.CoolDown > 0) {
@@ -107,6 +107,7 @@ public class EnergyViewer : MonoBehaviour {
             SetTimer((int)_timeLeft);
         }
         else {
+            _timeLeft = 0;
             SetTimer(0);
         }
     }

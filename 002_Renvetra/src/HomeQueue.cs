@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
@@ -21,8 +22,10 @@ public class HomeQueue : MonoBehaviour
     private readonly List<Entry> _entries = new List<Entry>();
     private int _current = -1;
 
-    void Start()
+    /// <summary>Starts a frame after the scene's Start pass, once MyIAP has registered the offers' products.</summary>
+    IEnumerator Start()
     {
+        yield return null;
         QueueItem reward = NewItem();
         DetailUIListener.Instance.QueueItem = NewItem();
         RewardViewer.Instance.QueueItem = reward;

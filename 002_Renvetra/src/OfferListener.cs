@@ -40,15 +40,13 @@ public class OfferListener : MonoBehaviour {
 
     private void GenerateOffer() {
         bool isPopUp = false;
-        // Indexes SpecialShop with the same index as SpecialPopUp, so both lists must stay the
-        // same length and order.
         for (int i = 0; i < IAPDataManager.SpecialPopUp.Count; i++) {
             if (IAPDataManager.SpecialPopUp[i].IsAvailable) {
-                if (IAPDataManager.SpecialShop[i].Type == 6) {
-                    IAPDataManager.SpecialShop[i].IsTriggered = true;
+                if (IAPDataManager.SpecialPopUp[i].Type == 6) {
+                    IAPDataManager.SpecialPopUp[i].IsTriggered = true;
                 }
                 Viewer.Item.OnClickBuy = BuyItem;
-                Viewer.SetOffer(IAPDataManager.SpecialShop[i]);
+                Viewer.SetOffer(IAPDataManager.SpecialPopUp[i]);
                 Viewer.Container.SetActive(true);
                 isPopUp = true;
                 break;
@@ -70,9 +68,8 @@ public class OfferListener : MonoBehaviour {
         }
         Viewer.Loading.SetActive(true);
         HomeUIViewer.Instance.IsBackEnabled = false;
-        // Subscribed on every purchase attempt and never removed here, so repeated buys add
-        // SuccessBuy more than once.
-        ShopUIListener.Instance.OnSuccess += SuccessBuy;
+        ShopUIListener.Instance.OnSuccess = SuccessBuy;
+        ShopUIListener.Instance.OnFailed = () => Viewer.Loading.SetActive(false);
         ShopUIListener.Instance.BuyItem(code);
     }
 

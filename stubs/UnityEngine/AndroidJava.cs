@@ -1,9 +1,12 @@
 // Stand-in for Unity's AndroidJavaObject and AndroidJavaClass (the engine and Android are not on this
-// machine): there is no Java side, so calls do nothing and reads return the type's default, except for the
-// Renvetra ID sign-in plug-in (com.renvetra.onyx.Renvetra). That one answers the listener object that "create"
-// named, on a later frame, by SendMessage: "init" reads the discovery document, "authorize" signs in the account
-// that the user types in the sign-in page (setting UNITY_SSO_ACCOUNT, "name:password", default
-// "reader@mail.example:reader"; "cancel" backs out of the page) at the token endpoint of the OpenID server.
+// machine): there is no Java side, so calls do nothing and reads return the type's default, except for a plain
+// device and the Renvetra ID sign-in plug-in. The device is on Android 9 (Build$VERSION.SDK_INT 28); its
+// activity's connectivity service has an active, connected network unless Application.internetReachability is
+// NotReachable (then getActiveNetworkInfo answers null). The sign-in plug-in (com.renvetra.onyx.Renvetra)
+// answers the listener object that "create" named, on a later frame, by SendMessage: "init" reads the discovery
+// document, "authorize" signs in the account that the user types in the sign-in page (setting
+// UNITY_SSO_ACCOUNT, "name:password", default "reader@mail.example:reader"; "cancel" backs out of the page) at
+// the token endpoint of the OpenID server.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -26,7 +29,14 @@ namespace UnityEngine
             else if (methodName == "authorize") Answer(Authorize());
         }
 
-        public T Call<T>(string methodName, params object[] args) { return default(T); }
+        public T Call<T>(string methodName, params object[] args)
+        {
+            object answer = null;
+            if (methodName == "getSystemService") answer = new AndroidJavaObject("android.net.ConnectivityManager");
+            else if (methodName == "getActiveNetworkInfo" && Application.internetReachability != NetworkReachability.NotReachable) answer = new AndroidJavaObject("android.net.NetworkInfo");
+            else if (methodName == "isConnectedOrConnecting") answer = true;
+            return answer is T ? (T)answer : default(T);
+        }
 
         public void CallStatic(string methodName, params object[] args)
         {
@@ -38,7 +48,12 @@ namespace UnityEngine
             return _className == SignInPlugin && methodName == "getInstance" ? (T)(object)this : default(T);
         }
 
-        public T GetStatic<T>(string fieldName) { return default(T); }
+        public T GetStatic<T>(string fieldName)
+        {
+            object answer = fieldName == "currentActivity" ? new AndroidJavaObject("com.unity3d.player.UnityPlayerActivity")
+                : fieldName == "CONNECTIVITY_SERVICE" ? "connectivity" : fieldName == "SDK_INT" ? (object)28 : null;
+            return answer is T ? (T)answer : default(T);
+        }
         public void Dispose() { }
 
         /// <summary>The plug-in works apart from the frame; its answers arrive on the listener's later frames.</summary>

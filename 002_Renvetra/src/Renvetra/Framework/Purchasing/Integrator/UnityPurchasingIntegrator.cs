@@ -120,7 +120,7 @@ namespace Renvetra.Framework.Purchasing.Integrator
             }
             else
             {
-                PurchaseFailed(product.definition.id, "IapSecurityException");
+                PurchaseFailed(product.definition.id, "IapSecurityException", transaction);
             }
 
             // Complete is returned in both branches, so the store treats the transaction as
