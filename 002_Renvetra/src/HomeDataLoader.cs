@@ -35,10 +35,10 @@ public class HomeDataLoader : MonoBehaviour {
 	void ProcessInitial() {
 		MainUIViewer.Instance.ShowLoading();
 		BatchManager.LoadLocalBatch();
-		// A saved batch counts as pending if it holds any entries or an IAP id. In that case login
-		// waits until the batch is sent, so the offline progress reaches the server before fresh
-		// player data is fetched.
-		if (BatchManager.Batch.BatchList.Count > 0 || !string.IsNullOrEmpty(BatchManager.IAPBatch.IapId)) {
+		// A saved batch counts as pending if it holds any entries, an IAP id or failure reports. In
+		// that case login waits until the batch is sent, so the offline progress reaches the server
+		// before fresh player data is fetched.
+		if (BatchManager.Batch.BatchList.Count > 0 || !string.IsNullOrEmpty(BatchManager.IAPBatch.IapId) || BatchManager.IAPFails.HasItem()) {
 			// Retry resends the batch. SaveBatch hides the error menu before it tries again.
 			ErrorViewer.Instance.OnRetryClicked = delegate () {
 				SaveBatch();

@@ -18,15 +18,11 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) { EngineLoop.StopCoroutines(this, c => c == routine); }
         public void StopCoroutine(IEnumerator routine) { EngineLoop.StopCoroutines(this, c => c.routine == routine); }
         public void StopCoroutine(string methodName) { EngineLoop.StopCoroutines(this, c => c.methodName == methodName); }
-        public void StopAllCoroutines() { EngineLoop.StopCoroutines(this, c => true); }
 
         public void Invoke(string methodName, float time) { EngineLoop.AddInvoke(this, methodName, time, -1f); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { EngineLoop.AddInvoke(this, methodName, time, repeatRate); }
         public void CancelInvoke() { EngineLoop.CancelInvoke(this, null); }
         public void CancelInvoke(string methodName) { EngineLoop.CancelInvoke(this, methodName); }
-        public bool IsInvoking(string methodName) { return EngineLoop.IsInvoking(this, methodName); }
-
-        public static void print(object message) { System.Console.WriteLine(message); }
     }
 
     public class YieldInstruction { }
@@ -71,13 +67,6 @@ namespace UnityEngine
         private readonly System.Func<bool> _predicate;
         public WaitUntil(System.Func<bool> predicate) { _predicate = predicate; }
         public override bool keepWaiting { get { return !_predicate(); } }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly System.Func<bool> _predicate;
-        public WaitWhile(System.Func<bool> predicate) { _predicate = predicate; }
-        public override bool keepWaiting { get { return _predicate(); } }
     }
 
     public sealed class WaitForSecondsRealtime : CustomYieldInstruction
