@@ -106,6 +106,63 @@ public class ReadingTests
         }
     }
 
+    /// <summary>A new player, who goes straight into the tutorial chapter.</summary>
+    private static App Tutorial(App app)
+    {
+        Assert.True(app.WaitFor(() => App.Scene == "Engine", 60));
+        return app.Wait(5);
+    }
+
+    [Fact]
+    public void APlaceSavedMidChapterSurvivesANewStartAndTheDetailsPlay()
+    {
+        string dir;
+        using (var app = Tutorial(new App()))
+        {
+            Taps(app, 4).Do("set UserInputViewer[0].InputField.value Mirela").Do("call UserInputViewer[0].Submit").Wait(3);
+            Assert.Contains("Call me Mirela.", App.Labels());
+            app.Do("quit");
+            dir = App.DataDir;
+        }
+        using (var app = new App(dir))
+        {
+            Assert.True(app.WaitFor(() => App.Scene == "HomeScreen"));
+            Open(app.Wait(5), Book);
+            Assert.Equal("Engine", App.Scene);
+            Assert.Equal("Mirela", VisnovSaveManager.BookmarkData.GetVariable("name").StringValue);
+            Assert.DoesNotContain("It is raining over the old town.", App.Labels());
+        }
+    }
+
+    [Fact]
+    public void ARestartAfterReadingStartsAtTheChaptersFirstLine()
+    {
+        using (var app = ToOrder(Tutorial(new App())).Wait(12))
+        {
+            Assert.Contains("Which coat?", App.Labels());
+            app.Do("call VNMenuViewer[0].BackToHome").Wait(10);
+            Assert.Equal("HomeScreen", App.Scene);
+            app.Do("call DetailViewer[0].SetUpDetail " + Book).Wait(1).Do("call DetailViewer[0].RestartChapter").Wait(20);
+            Assert.Equal("Engine", App.Scene);
+            Assert.Contains("It is raining over the old town.", App.Labels());
+            Assert.DoesNotContain("Which coat?", App.Labels());
+        }
+    }
+
+    [Fact]
+    public void AFreeImageChoiceGoesOnAfterARefusedPremiumOne()
+    {
+        using (var app = Reading())
+        {
+            app.Do("call VisnovController[0].PlayBlock Coat").Wait(3);
+            ShopTests.Player().FreeGem = 0;                                               // the server answers 7006 to the blue coat
+            app.Do("call ImageChoicesItem[2].SelectItem").Do("call ImageChoicesViewer[0].ChooseItem").Wait(3);
+            Assert.True(ChoiceErrorViewer.Instance.Container.activeSelf);
+            app.Do("call ImageChoicesItem[1].SelectItem").Do("call ImageChoicesViewer[0].ChooseItem").Wait(5);
+            Assert.Contains("Pick a look", App.Labels());
+        }
+    }
+
     // ---- the flowchart's rules, on the app's own Flowchart and VisnovController ----
 
     /// <summary>Plays inline tokens with the given variables; returns the dialogs said and whether the chapter ended.</summary>

@@ -37,7 +37,7 @@ public class ShopTests
     }
 
     /// <summary>The player on the server stand-in.</summary>
-    private static GameServer.Player Player()
+    internal static GameServer.Player Player()
     {
         var state = typeof(GameServer.Server).GetField("_state", BindingFlags.NonPublic | BindingFlags.Instance);
         return ((GameServer.State)state.GetValue(App.Server)).Players[StaticData.PLAYER_ID];

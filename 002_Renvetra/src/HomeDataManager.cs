@@ -339,12 +339,15 @@ public static class HomeDataManager {
         APIConnector.Instance.API.PlayChapter(StaticData.PLAYER_ID, StaticData.SELECTED_BOOK_ID, chapterId, onSuccessed, onFailed);
     }
 
+    /// <summary>
+    /// Queued bookmarks are sent before the reset, so none of them puts the old place back after it.
+    /// </summary>
     public static void RestartChapter(UnityAction<JObject> onSuccessed, UnityAction<int, string> onFailed) {
-        APIConnector.Instance.API.ResetChapter(StaticData.PLAYER_ID, StaticData.SELECTED_BOOK_ID, onSuccessed, onFailed);
+        BatchManager.ProcessBatch(() => APIConnector.Instance.API.ResetChapter(StaticData.PLAYER_ID, StaticData.SELECTED_BOOK_ID, onSuccessed, onFailed), onFailed);
     }
 
     public static void RestartBook(UnityAction<JObject> onSuccessed, UnityAction<int, string> onFailed) {
-        APIConnector.Instance.API.ResetBook(StaticData.PLAYER_ID, StaticData.SELECTED_BOOK_ID, onSuccessed, onFailed);
+        BatchManager.ProcessBatch(() => APIConnector.Instance.API.ResetBook(StaticData.PLAYER_ID, StaticData.SELECTED_BOOK_ID, onSuccessed, onFailed), onFailed);
     }
 
     /// <summary>

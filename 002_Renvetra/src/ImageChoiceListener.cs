@@ -141,6 +141,7 @@ public class ImageChoiceListener : MonoBehaviour {
             ErrorViewer.Instance.SetError(msg, errCode);
             ErrorViewer.Instance.ActivateMenu();
         }
+        ImageChoicesViewer.Instance.FailChoose();
     }
 
 

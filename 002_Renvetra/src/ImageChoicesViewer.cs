@@ -212,12 +212,17 @@ public class ImageChoicesViewer : MonoBehaviour
 
     public void ChooseItem()
     {
-        // Ensures only one pick per showing; reset in HideAll.
+        // Ensures only one pick per showing; reset in HideAll and FailChoose.
         if (!_hasChoseItem)
         {
             _hasChoseItem = true;
             _items[_selectedIndex].ClickItem();
         }
+    }
+
+    public void FailChoose()
+    {
+        _hasChoseItem = false;
     }
 
     public void TimeUp()

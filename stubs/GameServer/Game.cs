@@ -343,8 +343,8 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Stores the BookmarkData the app sends (its StateData apart). At the end of the open chapter,
-        /// the first time: "add" gems, "addQuestion" for answered questions, "complete_quest" for quests it completes.
+        /// Stores the BookmarkData the app sends (its StateData apart; one sent without a state keeps the saved
+        /// place). At the end of the open chapter, the first time: "add" gems, "addQuestion" for answered questions, "complete_quest" for quests it completes.
         /// </summary>
         private JObject SaveState(Player p, JObject book, string data, bool isEnd)
         {
@@ -352,7 +352,8 @@ namespace GameServer
             try { bm = JObject.Parse(data); }
             catch (Exception) { throw new GameError(1001, "State could not be read"); }
             string id = (string)book["Id"];
-            p.States[id] = bm["StateData"] as JObject ?? new JObject();
+            if (bm["StateData"] is JObject state)
+                p.States[id] = state;
             bm.Remove("StateData");
             bm["PlayerId"] = p.Id;
             bm["BookId"] = id;
