@@ -73,6 +73,10 @@ public static class Scenes
         carousel.DotBGs = new System.Collections.Generic.List<GameObject>();
         carousel.FeaturedImages = featured.Items.Select(i => i.gameObject.AddComponent<UIWidget>()).ToList();
         Pool<FreshItem>(Root<FilterViewer>(), "BookPool");
+        // The filter's own page, closed at first.
+        var filterPage = Child<SettingsViewer>(Root<FilterUIListener>(), "PageViewer");
+        filterPage.SettingId = "Filter";
+        filterPage.SettingPanel = PopUp(filterPage, "SettingPanel", false);
         Pool<FreshItem>(Pool<GenreViewer>(Root<GenreBlockViewer>(), "BlockPool").PooledObj.GetComponent<GenreViewer>(), "FreshPool");
         Pool<QuestItemViewer>(Root<QuestViewer>(), "QuestPool");
         Pool<CGItem>(Root<CGViewer>(), "ItemPool");

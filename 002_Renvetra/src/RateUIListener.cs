@@ -17,7 +17,7 @@ public class RateUIListener : MonoBehaviour {
 	}
 
 	private void RedirectStore() {
-		Application.OpenURL("market://details?id=");
+		Application.OpenURL("market://details?id=" + Application.identifier);
 	}
 
 	private void CancelRate() {

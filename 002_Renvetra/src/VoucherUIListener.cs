@@ -60,6 +60,7 @@ public class VoucherUIListener : MonoBehaviour {
         PlayerDataManager.UpdateGemEnergy(obj);
         GemViewer.Instance.SetGem(PlayerDataManager.Data.Gem);
         EnergyViewer.Instance.SetEnergy(PlayerDataManager.Data.Energy);
+        EnergyViewer.Instance.CalculateTimer();
     }
 
     private void FailedClaim(int errCode, string msg) {
