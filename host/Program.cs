@@ -153,6 +153,8 @@ public static class Host
     {
         foreach (UILabel label in EngineLoop.Live(typeof(UILabel)).Cast<UILabel>())
             if (label.gameObject.activeInHierarchy && !string.IsNullOrEmpty(label.text)) Console.WriteLine(label.name + ": " + label.text);
+        foreach (UnityEngine.UI.Text text in EngineLoop.Live(typeof(UnityEngine.UI.Text)).Cast<UnityEngine.UI.Text>())
+            if (text.gameObject.activeInHierarchy && !string.IsNullOrEmpty(text.text)) Console.WriteLine(text.name + ": " + text.text);
     }
 
     private static void PrintScene()

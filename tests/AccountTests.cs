@@ -136,6 +136,24 @@ public class AccountTests : IDisposable
     }
 
     [Fact]
+    public void AStoppedCustomSessionIsUploadedOnceAndNotAgain()
+    {
+        using (var app = HomeAsGuest())
+        {
+            int sent;
+            lock (App.Server) sent = App.Server.Metrics.Count;
+            app.Do("add ExampleMono").Wait(1).Do("key Z").Wait(1).Do("key X").Wait(150);      // two sends or more
+
+            JToken[] uploads;
+            lock (App.Server) uploads = App.Server.Metrics.Skip(sent).Select(m => m["Message"].Last).ToArray();
+            Assert.True(uploads.Length >= 3);
+            var sessions = uploads.SelectMany(b => b["CustomSessionMessage"]).Where(c => c.ToString().Contains("Menu 1")).ToArray();
+            Assert.Single(sessions);
+            Assert.Empty(Directory.GetFiles(Path.Combine(_dir, "custom_session")));
+        }
+    }
+
+    [Fact]
     public void TheReloginPromptOpensWhenTheLoginTimerEnds()
     {
         App.Server.Clock = () => DateTime.UtcNow.Date.AddDays(1).AddSeconds(-30);

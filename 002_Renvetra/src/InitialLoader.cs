@@ -132,7 +132,6 @@ public class InitialLoader : MonoBehaviour
 
     private void SuccessGuest(JObject obj)
     {
-        MyAnalytics.SendUserId();
         MyAnalytics.SendFirstTime("AcquireGuest");
 
         // Storing the id lets later launches reuse it instead of asking the server for a new one.
@@ -142,6 +141,7 @@ public class InitialLoader : MonoBehaviour
         ErrorViewer.Instance.OnRetryClicked = () => { };
         StaticData.PLAYER_ID = (string)obj["Id"];
         Debug.Log("ID: " + StaticData.PLAYER_ID);
+        MyAnalytics.SendUserId();
 
         ShowWarningGuest();
     }

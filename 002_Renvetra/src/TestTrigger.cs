@@ -33,7 +33,7 @@ public class TestTrigger : MonoBehaviour {
     [ContextMenu("Show")]
     public void ShowVideo()
     {
-        MyAds.ShowRewardedVideo(null, null);
+        MyAds.ShowRewardedVideo(isFinished => { }, () => { });
     }
 
 }

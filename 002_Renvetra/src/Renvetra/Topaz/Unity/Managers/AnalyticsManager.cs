@@ -732,8 +732,7 @@ namespace Renvetra.Topaz.Unity.Managers
 
         /// <summary>
         /// On success, deletes the uploaded event and transaction files. Custom session files are
-        /// deleted only while a session is active, the opposite of the condition used when they are
-        /// read.
+        /// deleted only while no session is active, the condition used when they are read.
         /// </summary>
         private static void OnRequestCompleted()
         {
@@ -751,7 +750,7 @@ namespace Renvetra.Topaz.Unity.Managers
                     System.IO.File.Delete(file);
                 }
 
-                if (CustomSession.GetCustomSessionStatus())
+                if (!CustomSession.GetCustomSessionStatus())
                 {
                     foreach (string file in System.IO.Directory.GetFiles(Settings.DEFAULT_CUSTOM_SESSION_SAVE_PATH))
                     {

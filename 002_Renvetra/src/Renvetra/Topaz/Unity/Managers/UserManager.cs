@@ -214,11 +214,6 @@ namespace Renvetra.Topaz.Unity.Managers
         {
 			listener = SSOAndroid.Instance;
 			listener.Init(gameId, redirectUrl, scope);
-			// These flags are copied when the flow starts, so they hold the listener's values from
-			// before the new attempt.
-			IsCanceled = listener.IsCanceled;
-			IsTimeOut = listener.IsTimeOut;
-			IsError = listener.IsError;
 			listener.OnAuthorizationDone.RemoveListener(AfterSSOLogin);
 			listener.OnAuthorizationDone.AddListener(AfterSSOLogin);
         }
@@ -275,6 +270,9 @@ namespace Renvetra.Topaz.Unity.Managers
         /// </summary>
         private void AfterSSOLogin()
         {
+			IsCanceled = listener.IsCanceled;
+			IsTimeOut = listener.IsTimeOut;
+			IsError = listener.IsError;
 			if (!string.IsNullOrEmpty(listener.AccessToken))
 			{
 				Debug.Log("Access token received");
