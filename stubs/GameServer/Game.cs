@@ -343,8 +343,8 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Stores the BookmarkData the app sends (its StateData apart; one sent without a state keeps the saved
-        /// place). At the end of the open chapter, the first time: "add" gems, "addQuestion" for answered questions, "complete_quest" for quests it completes.
+        /// Stores the BookmarkData the app sends (its StateData apart; one sent without a state keeps the saved place).
+        /// At the end of the open chapter, the first time: "add" gems, "addQuestion" for answered questions, "complete_quest" for quests it completes.
         /// </summary>
         private JObject SaveState(Player p, JObject book, string data, bool isEnd)
         {
