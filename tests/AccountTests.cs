@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using Renvetra.Framework.Connectivity;
+using Renvetra.Topaz.Unity.Managers;
 using AGT = Renvetra.Framework.Core.AGT;
 using UnityEngine;
 using Xunit;
@@ -120,7 +121,7 @@ public class AccountTests : IDisposable
         {
             int sent;
             lock (App.Server) sent = App.Server.Metrics.Count;
-            TopazAnalytics.SendStringData("account_check", "book_id", "bookGarden");
+            TopazAnalytics.SendStringData("account_check", "book_id", "The \"Garden\"");
             app.Wait(100);
 
             JToken[] uploads;
@@ -129,7 +130,7 @@ public class AccountTests : IDisposable
             Assert.True(uploads.Length >= 2);
             var events = uploads.SelectMany(b => b["EventMessage"]).SelectMany(e => e["GameEventBatchData"])
                 .Where(e => (string)e["EventName"] == "account_check").ToArray();
-            Assert.Equal("bookGarden", (string)Assert.Single(events)["GameEventData"][0]["Value"]);
+            Assert.Equal("The \"Garden\"", (string)Assert.Single(events)["GameEventData"][0]["Value"]);
             Assert.DoesNotContain(Directory.GetFiles(Path.Combine(_dir, "buffer")), f => File.ReadAllText(f).Contains("account_check"));
             Assert.NotEmpty(Directory.GetFiles(Path.Combine(_dir, "session")));
         }
@@ -150,6 +151,25 @@ public class AccountTests : IDisposable
             var sessions = uploads.SelectMany(b => b["CustomSessionMessage"]).Where(c => c.ToString().Contains("Menu 1")).ToArray();
             Assert.Single(sessions);
             Assert.Empty(Directory.GetFiles(Path.Combine(_dir, "custom_session")));
+        }
+    }
+
+    [Fact]
+    public void APurchaseSavedWhileAnUploadIsUnderWayGoesUpWithTheNextOne()
+    {
+        using (var app = HomeAsGuest())
+        {
+            int sent;
+            lock (App.Server) sent = App.Server.Metrics.Count;
+            Assert.True(app.WaitFor(() => EngineLoop.Live(typeof(HttpRequestWorker)).Length > 0, 70));    // a periodic send went out
+            AnalyticsManager.MakePremiumPurchase("IDR", 15000m, "Bank \"Mandiri\"", new Dictionary<string, int> { { "Gems 100", 1 } });
+            app.Wait(70);
+
+            JToken[] uploads;
+            lock (App.Server) uploads = App.Server.Metrics.Skip(sent).Select(m => m["Message"].Last).ToArray();
+            Assert.True(uploads.Length >= 2);
+            Assert.Single(uploads.SelectMany(b => b["TransactionMessage"]), t => (string)t["PaymentChannel"] == "Bank \"Mandiri\"");
+            Assert.Empty(Directory.GetFiles(Path.Combine(_dir, "transaction")));
         }
     }
 

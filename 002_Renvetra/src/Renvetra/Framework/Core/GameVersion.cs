@@ -16,7 +16,7 @@ namespace Renvetra.Framework.Core
         public static bool IsVersionValid(string buildVersion)
         {
             // regex for 5 number seperated by . <.> e.g : 0.0.0.0.0
-            string s = "[0-9]+.[0-9].[0-9]+.[0-9]+.[0-9]";
+            string s = "^[0-9]+\\.[0-9]+\\.[0-9]+\\.[0-9]+\\.[0-9]$";
 
             return Regex.IsMatch(buildVersion, s);
         }

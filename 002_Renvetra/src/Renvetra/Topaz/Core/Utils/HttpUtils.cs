@@ -47,21 +47,9 @@ namespace Renvetra.Topaz.Core.Utils {
             }
                     
             try {
-                // Results are read without waiting for the request, so they hold only what is
-                // available at once.
-                var www = new WWW (url + urlParams);
-
-
-                if (String.IsNullOrEmpty (www.error)) {
-                    Output = www.text;
-
-                    Console.WriteLine("HttpRequest OK: "+ Output);
-
-                } else {
-                    ErrorMessage = www.error;
-
-                    Console.WriteLine("HttpRequest Error: "+ErrorMessage);
-                }
+                Client = new WWW (url + urlParams);
+                var b = HttpRequestWorker.Create(Client);
+                b.OnCompleted.AddListener(OnRequestCompleted);
             } catch (Exception e) {
                 ErrorMessage = e.Message;
             }

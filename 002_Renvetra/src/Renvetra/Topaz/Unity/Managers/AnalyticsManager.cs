@@ -43,6 +43,7 @@ namespace Renvetra.Topaz.Unity.Managers
         private static HttpRequest _validateGameKeyHttpRequest;
 
         private static BatchMessage _message;
+        private static List<string> _sentFiles = new List<string>();
 
         private static AnalyticsManagerObject _monoAnalytic;
 
@@ -68,6 +69,7 @@ namespace Renvetra.Topaz.Unity.Managers
             {
                 Debug.LogWarning("Not Initialize Gems Analytics \nOnly Initialize Topaz analytics instead");
                 InitModules();
+                AfterInit.Invoke();
             }
             else
             {
@@ -171,8 +173,7 @@ namespace Renvetra.Topaz.Unity.Managers
 		}
 
 		/// <summary>
-		/// Records a regular purchase of one unit of item priced at value, then logs an event. The
-		/// event name is "earn_currency", the same name SendCurrencyEarn uses.
+		/// Records a regular purchase of one unit of item priced at value, then logs an event.
 		/// </summary>
 		internal static void SendCurrencySpend(string name, long value, string item)
 		{
@@ -183,7 +184,7 @@ namespace Renvetra.Topaz.Unity.Managers
 			// The long is cast to decimal so it fits the purchase signature. Every long value fits
 			// in decimal, so nothing is lost.
 			MakeRegularPurchase (name, (decimal)value, new Dictionary<string,int> (){ { item,1 } });
-			AnalyticsManager.CreateNewCustomEvent("earn_currency", "Gems", new Dictionary<string, object>()
+			AnalyticsManager.CreateNewCustomEvent("spend_currency", "Gems", new Dictionary<string, object>()
                 {
                     {"currency_name", name},
                     {"currency_value", value},
@@ -423,9 +424,7 @@ namespace Renvetra.Topaz.Unity.Managers
                 // purchase lands in its own file.
                 if (!System.IO.File.Exists(Settings.DEFAULT_TRANSACTION_SAVE_PATH + Settings.DEFAILT_TRANSACTION_SAVE_FILE.Replace("{transactionid}", Guid.NewGuid().ToString("N"))))
                 {
-                    // Backslashes are stripped from the serialized JSON before it is saved.
-                    // IterateFiles deserializes this text later.
-                    System.IO.File.WriteAllText(Settings.DEFAULT_TRANSACTION_SAVE_PATH + Settings.DEFAILT_TRANSACTION_SAVE_FILE.Replace("{transactionid}", Guid.NewGuid().ToString("N")), JsonConvert.SerializeObject(message).Replace("\\", string.Empty));
+                    System.IO.File.WriteAllText(Settings.DEFAULT_TRANSACTION_SAVE_PATH + Settings.DEFAILT_TRANSACTION_SAVE_FILE.Replace("{transactionid}", Guid.NewGuid().ToString("N")), JsonConvert.SerializeObject(message));
                 }
             }
             else
@@ -456,7 +455,7 @@ namespace Renvetra.Topaz.Unity.Managers
 
                 if (!System.IO.File.Exists(Settings.DEFAULT_TRANSACTION_SAVE_PATH + Settings.DEFAILT_TRANSACTION_SAVE_FILE.Replace("{transactionid}", Guid.NewGuid().ToString("N"))))
                 {
-                    System.IO.File.WriteAllText(Settings.DEFAULT_TRANSACTION_SAVE_PATH + Settings.DEFAILT_TRANSACTION_SAVE_FILE.Replace("{transactionid}", Guid.NewGuid().ToString("N")), JsonConvert.SerializeObject(message).Replace("\\", string.Empty));
+                    System.IO.File.WriteAllText(Settings.DEFAULT_TRANSACTION_SAVE_PATH + Settings.DEFAILT_TRANSACTION_SAVE_FILE.Replace("{transactionid}", Guid.NewGuid().ToString("N")), JsonConvert.SerializeObject(message));
                 }
             }
             else
@@ -493,7 +492,7 @@ namespace Renvetra.Topaz.Unity.Managers
 
             if (!System.IO.File.Exists(Settings.DEFAULT_TRANSACTION_SAVE_PATH + Settings.DEFAILT_TRANSACTION_SAVE_FILE.Replace("{transactionid}", Guid.NewGuid().ToString("N"))))
             {
-                System.IO.File.WriteAllText(Settings.DEFAULT_TRANSACTION_SAVE_PATH + Settings.DEFAILT_TRANSACTION_SAVE_FILE.Replace("{transactionid}", Guid.NewGuid().ToString("N")), JsonConvert.SerializeObject(message).Replace("\\", string.Empty));
+                System.IO.File.WriteAllText(Settings.DEFAULT_TRANSACTION_SAVE_PATH + Settings.DEFAILT_TRANSACTION_SAVE_FILE.Replace("{transactionid}", Guid.NewGuid().ToString("N")), JsonConvert.SerializeObject(message));
             }
         }
 
@@ -521,7 +520,7 @@ namespace Renvetra.Topaz.Unity.Managers
 
             if (!System.IO.File.Exists(Settings.DEFAULT_TRANSACTION_SAVE_PATH + Settings.DEFAILT_TRANSACTION_SAVE_FILE.Replace("{transactionid}", Guid.NewGuid().ToString("N"))))
             {
-                System.IO.File.WriteAllText(Settings.DEFAULT_TRANSACTION_SAVE_PATH + Settings.DEFAILT_TRANSACTION_SAVE_FILE.Replace("{transactionid}", Guid.NewGuid().ToString("N")), JsonConvert.SerializeObject(message).Replace("\\", string.Empty));
+                System.IO.File.WriteAllText(Settings.DEFAULT_TRANSACTION_SAVE_PATH + Settings.DEFAILT_TRANSACTION_SAVE_FILE.Replace("{transactionid}", Guid.NewGuid().ToString("N")), JsonConvert.SerializeObject(message));
             }
         }
 
@@ -571,6 +570,7 @@ namespace Renvetra.Topaz.Unity.Managers
             _message.SessionMessage.Clear();
             _message.TransactionMessage.Clear();
             _message.CustomSessionMessage.Clear();
+            _sentFiles.Clear();
             IterateFiles(Settings.PERSISTENT_PATH_FILE);
 
             if (_gemsInit)
@@ -640,6 +640,7 @@ namespace Renvetra.Topaz.Unity.Managers
             foreach (string file in System.IO.Directory.GetFiles(Settings.DEFAULT_TRANSACTION_SAVE_PATH))
             {
                 _message.TransactionMessage.Add(JsonConvert.DeserializeObject<TransactionMessage>(System.IO.File.ReadAllText(file)));
+                _sentFiles.Add(file);
             }
 
             if (_initProcess)
@@ -660,6 +661,7 @@ namespace Renvetra.Topaz.Unity.Managers
                 foreach (string file in System.IO.Directory.GetFiles(Settings.DEFAULT_CUSTOM_SESSION_SAVE_PATH))
                 {
                     _message.CustomSessionMessage.Add(JsonConvert.DeserializeObject<CustomSessionMessage>(System.IO.File.ReadAllText(file)));
+                    _sentFiles.Add(file);
                 }
             }
         }
@@ -731,8 +733,8 @@ namespace Renvetra.Topaz.Unity.Managers
         }
 
         /// <summary>
-        /// On success, deletes the uploaded event and transaction files. Custom session files are
-        /// deleted only while no session is active, the condition used when they are read.
+        /// On success, deletes the uploaded event files, and the transaction and custom session
+        /// files that this send read; those saved since stay for the next send.
         /// </summary>
         private static void OnRequestCompleted()
         {
@@ -747,15 +749,12 @@ namespace Renvetra.Topaz.Unity.Managers
 
                 foreach (string file in System.IO.Directory.GetFiles(Settings.DEFAULT_TRANSACTION_SAVE_PATH))
                 {
-                    System.IO.File.Delete(file);
+                    if (_sentFiles.Contains(file)) System.IO.File.Delete(file);
                 }
 
-                if (!CustomSession.GetCustomSessionStatus())
+                foreach (string file in System.IO.Directory.GetFiles(Settings.DEFAULT_CUSTOM_SESSION_SAVE_PATH))
                 {
-                    foreach (string file in System.IO.Directory.GetFiles(Settings.DEFAULT_CUSTOM_SESSION_SAVE_PATH))
-                    {
-                        System.IO.File.Delete(file);
-                    }
+                    if (_sentFiles.Contains(file)) System.IO.File.Delete(file);
                 }
 
                 if (_initProcess)

@@ -73,6 +73,7 @@ namespace Renvetra.Topaz.Unity.Openid
                 {
                     Debug.Log("Token Recognized and Saved!");
                     AccessToken = tokenInput;
+                    IsError = false;
                 }
                 else
                 {

@@ -120,6 +120,7 @@ namespace Renvetra.Topaz.Unity.Utils
             break;
           case "DELETE":
             www = UnityWebRequest.Delete(requestUri);
+            www.downloadHandler = new DownloadHandlerBuffer();
             break;
         }
       }
@@ -191,7 +192,7 @@ namespace Renvetra.Topaz.Unity.Utils
     /// </summary>
     public void OnRequestCompleted()
     {
-      if (!www.isError)
+      if (string.IsNullOrEmpty(www.error))
       {
         Output = www.downloadHandler.text;
         Debug.Log("HttpRequest OK: " + Output);

@@ -67,7 +67,7 @@ namespace Renvetra.Topaz.Unity.Utils {
         if (repeatCount != 0)
         {
           // Recalling the CronRunner to complete the do while loop
-          yield return CronRunner(function, secondDelay, repeatCount, isCallOnStart);
+          yield return CronRunner(function, secondDelay, repeatCount, false);
         }
       }
     }

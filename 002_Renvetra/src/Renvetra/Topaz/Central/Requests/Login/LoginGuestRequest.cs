@@ -38,7 +38,7 @@ namespace Renvetra.Topaz.Central.Requests.Login
         }
 
         /// <summary>
-        /// 9000 marks a transport failure and 9001 a reply that could not be decoded, so the caller
+        /// 9000 marks a failed request and 9001 a reply that could not be decoded, so the caller
         /// always gets a non-null result.
         /// </summary>
         private void OnRequestCompleted()

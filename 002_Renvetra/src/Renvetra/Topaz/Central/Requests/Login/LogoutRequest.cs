@@ -6,7 +6,7 @@ using UnityEngine.Events;
 namespace Renvetra.Topaz.Central.Requests.Login
 {
     /// <summary>
-    /// Logout call; any reply that is not a transport error counts as success with no body parsed.
+    /// Logout call; any reply that is not an error counts as success with no body parsed.
     /// </summary>
     public class LogoutRequest
     {

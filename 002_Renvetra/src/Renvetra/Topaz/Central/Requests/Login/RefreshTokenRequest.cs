@@ -42,7 +42,7 @@ namespace Renvetra.Topaz.Central.Requests.Login
         }
 
         /// <summary>
-        /// Same error mapping as guest login: 9000 for transport, 9001 for an undecodable body.
+        /// Same error mapping as guest login: 9000 for a failed request, 9001 for an undecodable body.
         /// </summary>
         private void OnRequestCompleted()
         {

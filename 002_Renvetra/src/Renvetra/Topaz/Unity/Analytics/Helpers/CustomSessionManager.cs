@@ -69,7 +69,7 @@ namespace Renvetra.Topaz.Unity.Analytics.Helpers
                     CustomSessionData = _currentSessionData
                 };
 
-                string jsonContent = JsonConvert.SerializeObject(customSessionMessage).Replace("\\", string.Empty);
+                string jsonContent = JsonConvert.SerializeObject(customSessionMessage);
                 File.WriteAllText(_currenctCustomSessionFile, jsonContent);
             }
             else
@@ -94,7 +94,7 @@ namespace Renvetra.Topaz.Unity.Analytics.Helpers
                     CustomSessionTime = sessionTime
                 };
 
-                string jsonContent = JsonConvert.SerializeObject(customSessionMessage).Replace("\\", string.Empty);
+                string jsonContent = JsonConvert.SerializeObject(customSessionMessage);
                 File.WriteAllText(_currenctCustomSessionFile, jsonContent);
             }
             else

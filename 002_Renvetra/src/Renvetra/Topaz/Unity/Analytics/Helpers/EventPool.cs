@@ -40,7 +40,7 @@ namespace Renvetra.Topaz.Unity.Analytics.Helpers
                 GameEventBatchData = new List<EventBatch>()
             };
 
-            string eventContent = JsonConvert.SerializeObject(_eventMessage).Replace("\\", string.Empty);
+            string eventContent = JsonConvert.SerializeObject(_eventMessage);
 
             _currentEventFile = Settings.DEFAULT_EVENT_FILE_PATH + Settings.DEFAULT_EVENT_FILE_NAME.Replace("{eventid}", _currentEventID);
 
@@ -56,7 +56,7 @@ namespace Renvetra.Topaz.Unity.Analytics.Helpers
             _currentEventID = Guid.NewGuid().ToString("N");
 
 
-            string eventContent = JsonConvert.SerializeObject(_eventMessage).Replace("\\", string.Empty);
+            string eventContent = JsonConvert.SerializeObject(_eventMessage);
 
             File.WriteAllText(_currentEventFile, eventContent);
 
@@ -81,7 +81,7 @@ namespace Renvetra.Topaz.Unity.Analytics.Helpers
 
         public void SaveEventPool()
         {
-            string eventContent = JsonConvert.SerializeObject(_eventMessage).Replace("\\", string.Empty);
+            string eventContent = JsonConvert.SerializeObject(_eventMessage);
 
             File.WriteAllText(_currentEventFile, eventContent);
         }
