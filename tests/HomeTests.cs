@@ -1,4 +1,6 @@
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -143,6 +145,71 @@ public class HomeTests
             Assert.Equal("Terima kasih sudah mengikuti Instagram kami", App.Get<RewardViewer>().Description.text);
             Assert.Equal(11, PlayerDataManager.Data.Gem);
             Assert.False(App.Get<FollowUsViewer>().IGGem.activeSelf);
+        }
+    }
+
+    [Fact]
+    public void TheDetailOfACompletedBookPlaysFromItsBookmarkedChapter()
+    {
+        using (var app = Home())
+        {
+            // A completed book of five chapters, bookmarked at its fourth.
+            var detail = App.Get<DetailViewer>();
+            app.Do("call DetailViewer[0].SetUpDetail bookGarden");
+            for (int i = 3; i <= 5; i++) HomeDataManager.GetBook("bookGarden").ChapterList.Add(new ChapterHeader { BookId = "bookGarden", Id = "chGarden" + i });
+            HomeDataManager.Bookmarks.GetBookmarkById("bookGarden").LastChapter = "chGarden4";
+            app.Do("call DetailViewer[0].SetUpDetail bookGarden").Do("call DetailViewer[0].OnScrollChanged");
+            Assert.Equal("PLAY", detail.ButtonLabel.text);
+            Assert.Equal("Chapter 4 dari 5", detail.ChapterLabel.text);
+        }
+    }
+
+    [Fact]
+    public void TheGalleryOfABookWithoutAPictureListShowsItsEmptyState()
+    {
+        using (var app = Home())
+        {
+            HomeDataManager.GetBook("bookGarden").CGList = null;
+            app.Do("call DetailViewer[0].SetUpDetail bookGarden").Do("call CGViewer[0].PrepareCGs").Wait(1);
+            Assert.True(App.Get<CGViewer>().EmptyContainer.activeSelf);
+            Assert.Empty(EngineLoop.Errors);
+        }
+    }
+
+    [Fact]
+    public void TheNewsClockSurvivesACultureChangeAndANewsPictureThatFailsPassesTheQueue()
+    {
+        using (var app = Home())
+        {
+            var news = App.Get<NewsController>();
+            PlayerPrefs.SetInt("has_play", 1);
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+            Assert.False(news.IsNotifAvailable());
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            Assert.False(news.IsNotifAvailable());
+
+            // Ten hours later; the news picture is gone from the server.
+            PlayerPrefs.SetString("g_survey", "2020-01-01");
+            HomeDataManager.News.List[0].ImageLink += ".gone";
+            bool finished = false;
+            news.QueueItem.OnFinish = () => finished = true;
+            app.Do("call NewsController[0].QueueNews").Wait(2);
+            Assert.True(finished);
+        }
+    }
+
+    [Fact]
+    public void ASurveyLinkWithPlainHttpOpensAsItIs()
+    {
+        using (var app = Home())
+        {
+            string opened = null;
+            System.Action<string> open = url => opened = url;
+            HomeDataManager.News.List.Single(n => n.Type == 2).Link = "http://survey.studio.example/s/1";
+            Application.urlOpened += open;
+            app.Do("call SurveyViewer[0].ClickSurvey");
+            Application.urlOpened -= open;
+            Assert.Equal("http://survey.studio.example/s/1", opened);
         }
     }
 }

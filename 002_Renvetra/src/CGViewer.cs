@@ -48,7 +48,7 @@ public class CGViewer : MonoBehaviour
         BookTitle.text = book.Title;
         BookBanner.mainTexture = HomeAssetsManager.LoadBanner(book.Id);
 
-        // A book with no picture list shows the empty state, and _items must already exist.
+        // A book with no picture list shows the empty state.
         if (book.CGList == null)
         {
             SetUpCGs();
@@ -128,7 +128,7 @@ public class CGViewer : MonoBehaviour
             EmptyContainer.SetActive(true);
         }
 
-        for (int i = 0; i < _items.Count; i++)
+        for (int i = 0; _items != null && i < _items.Count; i++)
         {
             if (book.CGList != null && i < book.CGList.Count)
             {
@@ -165,8 +165,8 @@ public class CGViewer : MonoBehaviour
         {
             if (_items[i].CGId == assetId)
             {
-                // Assumes the book has a bookmark; a missing bookmark throws here.
-                if (bookmark.HasCG(assetId))
+                // A book with no bookmark keeps every tile locked.
+                if (bookmark != null && bookmark.HasCG(assetId))
                 {
                     _items[i].SetLocked(false);
                 }

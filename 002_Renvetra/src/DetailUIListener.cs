@@ -144,13 +144,13 @@ public class DetailUIListener : MonoBehaviour
             MyAnalytics.SendIntData("Use Energy", "Day" + d);
             TopazAnalytics.SendIntData("use_energy", "Day" + d, 1);
 
-            // The book is dereferenced here even though the block above allows it to be null.
-            if (PlayerDataManager.Data.FreeEnergy > 0)
+            // The free or paid energy event names the book, so it needs the book found above.
+            if (book != null && PlayerDataManager.Data.FreeEnergy > 0)
             {
                 MyAnalytics.SendIntData("Use FreeEnergy", book.Alias == null ? book.Id : book.Alias);
                 TopazAnalytics.SendStringData("use_free_energy", "book_id", book.Alias == null ? book.Id : book.Alias);
             }
-            else
+            else if (book != null)
             {
                 MyAnalytics.SendIntData("Use PaidEnergy", book.Alias == null ? book.Id : book.Alias);
                 TopazAnalytics.SendStringData("use_paid_energy", "book_id", book.Alias == null ? book.Id : book.Alias);

@@ -178,9 +178,9 @@ public class DetailViewer : MonoBehaviour {
         ChapterLabel.text = string.Format("Chapter {0} dari {1}", (_currChapterIndex+1).ToString(), !book.IsCompleted ? (book.ChapterList.Count+1).ToString() : book.ChapterList.Count.ToString());
 
         ProgressBar.numberOfSteps = totalChapter;
-        // With 5 chapters, totalChapter is 6. An unfinished book at index 2 gets 2/5 = 0.4; a
-        // completed one gets 2/6.
-        ProgressBar.Set((float)_currChapterIndex / (!book.IsCompleted ? (totalChapter - 1) : totalChapter), true);
+        // With 5 chapters, totalChapter is 6 and index 2 gets 2/5 = 0.4, the step OnScrollChanged
+        // matches for the current chapter.
+        ProgressBar.Set((float)_currChapterIndex / (totalChapter - 1), true);
         ProgressSlider.numberOfSteps = book.ChapterList.Count + 1;
         // Index 2 of 5 chapters gives a value of 3/5. A book with zero chapters divides by zero
         // here.

@@ -52,8 +52,8 @@ public class EventLoginViewer : MonoBehaviour
         if (LoginManager.CampaignLoginData.HasShownBonus) { return; }
 
         OpenTween.Play(true);
-        // Pooled rows are fetched on every call. The array is allocated only on the first call, so
-        // a later, longer campaign overflows it.
+        // Pooled rows are fetched on every call. The array is allocated again when a later
+        // campaign is longer.
         SpawnObject(LoginManager.CampaignLoginRepo.BonusType.Length);
         for (int i = 0; i < _items.Length; i++)
         {
@@ -103,7 +103,7 @@ public class EventLoginViewer : MonoBehaviour
 
     void SpawnObject(int count)
     {
-        if (_items == null)
+        if (_items == null || _items.Length < count)
         {
             _items = new DailyLoginItem[count];
         }

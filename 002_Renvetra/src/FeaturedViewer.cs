@@ -41,10 +41,9 @@ public class FeaturedViewer : MonoBehaviour
 
     IEnumerator WaitInitCarousel()
     {
-        // Carousel setup is delayed briefly. It reads FeaturedBooks without the null check used in
-        // Start.
+        // Carousel setup is delayed briefly. Unloaded featured data counts as no items.
         yield return new WaitForSeconds(.1f);
-        CarouselScroll.Init(HomeDataManager.FeaturedBooks.List.Count);
+        CarouselScroll.Init(HomeDataManager.FeaturedBooks != null ? HomeDataManager.FeaturedBooks.List.Count : 0);
         CarouselScroll.OnCentered += SetUpFeatured;
     }
 

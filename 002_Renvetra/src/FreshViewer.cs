@@ -36,7 +36,7 @@ public class FreshViewer : MonoBehaviour {
 
     public void PopulateFreshBook()
     {
-        // Rows are only ever added, so _items never becomes shorter than the list it last showed.
+        // Rows are only ever added; rows past the end of a shorter list are hidden in SetFreshBook.
         if (_items == null || _items.Count < HomeDataManager.FreshBooks.List.Count)
         {
             int total = HomeDataManager.FreshBooks.List.Count - _items.Count;
@@ -48,17 +48,18 @@ public class FreshViewer : MonoBehaviour {
 
     void SetFreshBook()
     {
-        // This loop assumes FreshBooks.List is at least as long as _items. A shorter list after an
-        // earlier, longer one would index past its end.
+        // Rows past the end of the list, left from an earlier, longer one, are hidden like empty
+        // entries.
         for (int i = 0; i < _items.Count; i++)
         {
-            Book data = HomeDataManager.FreshBooks.List[i];
+            Book data = i < HomeDataManager.FreshBooks.List.Count ? HomeDataManager.FreshBooks.List[i] : null;
             if (data == null)
             {
                 _items[i].gameObject.SetActive(false);
                 FreshTable.Reposition();
                 continue;
             }
+            _items[i].gameObject.SetActive(true);
             _items[i].SetFresh(data.Id, data.Title, data.Summary, HomeAssetsManager.LoadBanner(data.Id));
             BookmarkData bookInfo = HomeDataManager.Bookmarks.GetBookmarkById(data.Id);
             if (bookInfo != null)

@@ -85,7 +85,7 @@ public class NewsController : MonoBehaviour
 
         yield return imageWWW;
 
-        // On a download error no pop-up opens and OnFinish is never invoked.
+        // On a download error no pop-up opens and the queue goes on.
         if (imageWWW.error == null)
         {
             NewsViewer.Instance.OnApproved += GoToLink;
@@ -100,6 +100,7 @@ public class NewsController : MonoBehaviour
         else
         {
             Debug.Log("WWW Image Error: " + imageWWW.error);
+            QueueItem.OnFinish.Invoke();
         }
     }
     
@@ -116,12 +117,12 @@ public class NewsController : MonoBehaviour
         // The first check only starts the 10 hour clock, so no news shows until a later check.
         if (string.IsNullOrEmpty(surveyData))
         {
-            surveyData = DateTime.UtcNow.ToString();
+            surveyData = DateTime.UtcNow.ToString("s");
             LocalStorageRepository.SetString("g_survey", surveyData);
             return false;
         }
       
-        // The stored time is written and read with the current culture's default format.
+        // The stored time is written in the sortable format, which reads back in any culture.
         TimeSpan diff = DateTime.UtcNow - Convert.ToDateTime(surveyData);
       
         if (HomeDataManager.News != null && HomeDataManager.News.List != null)
@@ -145,7 +146,7 @@ public class NewsController : MonoBehaviour
             // hours return false and leave the time as is.
             if (surveyIdx >= 0 && diff.TotalHours > 10)
             {
-                surveyData = DateTime.UtcNow.ToString();
+                surveyData = DateTime.UtcNow.ToString("s");
                 LocalStorageRepository.SetString("g_survey", surveyData);
                 return true;
             }

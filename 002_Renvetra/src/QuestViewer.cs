@@ -110,8 +110,13 @@ public class QuestViewer : MonoBehaviour
 			NoQuest.SetActive(true);
 		}
 
+		if (list == null)
+		{
+			return;
+		}
+
 		// Grows the pool only when there are fewer rows than quests; e.g. 3 rows with 2 daily and
-		// 3 event quests spawns 2 more. A null list throws here.
+		// 3 event quests spawns 2 more.
 		if (_items == null || _items.Count < list.Daily.Count + list.Event.Count)
 		{
 			if (_items == null)

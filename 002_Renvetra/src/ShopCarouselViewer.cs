@@ -17,7 +17,7 @@ public class ShopCarouselViewer : MonoBehaviour
     {
         yield return new WaitForSeconds(0.1f);
 
-        Carousel.Init(IAPDataManager.CarouselItem.Count);
+        Carousel.Init(IAPDataManager.CarouselItem != null ? IAPDataManager.CarouselItem.Count : 0);
         Carousel.OnCentered += SetUpFeatured;
     }
 

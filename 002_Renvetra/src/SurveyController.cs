@@ -52,7 +52,7 @@ public class SurveyController : MonoBehaviour
     {
         if (_surveyIdx != -1 && !string.IsNullOrEmpty(HomeDataManager.News.List[_surveyIdx].Link))
         {
-            if (!HomeDataManager.News.List[_surveyIdx].Link.Contains("https://"))
+            if (!HomeDataManager.News.List[_surveyIdx].Link.Contains("://"))
             {
                 Application.OpenURL("https://" + HomeDataManager.News.List[_surveyIdx].Link);
             }

@@ -27,7 +27,7 @@ public class TableModifier : MonoBehaviour {
         {
             // Columns are the number of whole items that fit; for example, a width of 700 with
             // ItemWidth 200 gives 3 columns.
-            int colNum = (int)(WidgetBG.width / ItemWidth);
+            int colNum = System.Math.Max(1, (int)(WidgetBG.width / ItemWidth));
             Table.columns = colNum;
 
             if (AdjustPaddingX)

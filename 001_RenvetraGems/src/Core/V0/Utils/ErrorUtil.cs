@@ -45,7 +45,7 @@ namespace Renvetra.Gems.Core.V0.Utils
         
         public static Error VoucherInvalid = new Error()
         {
-            Id = "10100",
+            Id = "10103",
             Code = "Voucher code is invalid",
         };
     }
