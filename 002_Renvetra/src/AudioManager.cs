@@ -224,8 +224,10 @@ public class AudioManager : MonoBehaviour
         //Don't fade the audio
         if (Mathf.Approximately(fadeDuration, 0f))
         {
-            // With no fade, both old clips are destroyed at once. The new clip still fades in over
-            // a fixed 0.5 s, so onComplete runs after about 0.5 s.
+            // With no fade, both old clips are destroyed at once, and a fade still running on
+            // source is killed so that its end cannot stop the new clip. The new clip still fades
+            // in over a fixed 0.5 s, so onComplete runs after about 0.5 s.
+            source.DOKill();
             if (source.clip != null)
             {
                 Destroy(source.clip);

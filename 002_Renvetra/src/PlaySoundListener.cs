@@ -77,6 +77,7 @@ public class PlaySoundListener : MonoBehaviour {
 	}
 
     private void SuccessLoadBGM(AudioClip clip) {
+        PlayBGM data = _data;
         // A clip that fails to load is skipped and the script still advances, so playback never
         // stalls.
         if (clip != null) {
@@ -98,9 +99,11 @@ public class PlaySoundListener : MonoBehaviour {
             VisnovController.Instance.PlayNextCommand();
         }
 
-        // Cleared after use; every branch above has already advanced the script or passed a finish
-        // callback.
-        _data = null;
+        // Cleared after use, unless advancing the script has already brought the next music
+        // command, whose clip is still loading.
+        if (_data == data) {
+            _data = null;
+        }
     }
 
     private void FinishPlayBGM() {
@@ -161,6 +164,7 @@ public class PlaySoundListener : MonoBehaviour {
 	}
 
 	private void SuccessLoadAmbience(AudioClip clip) {
+		PlayAmbience data = _dataAmbience;
 		if (clip != null) {
 			if (_dataAmbience.WaitUntilFinished) {
 				AudioManager.Instance.PlayAmbience(
@@ -179,7 +183,9 @@ public class PlaySoundListener : MonoBehaviour {
 			VisnovController.Instance.PlayNextCommand();
 		}
 
-		_dataAmbience = null;
+		if (_dataAmbience == data) {
+			_dataAmbience = null;
+		}
 	}
 
 	private void FinishPlayAmbience() {
