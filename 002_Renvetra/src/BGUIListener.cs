@@ -139,6 +139,9 @@ public class BGUIListener : MonoBehaviour
 				BackgroundPosition.Instance.OnSlided += OnFinishSlide;
 				BackgroundPosition.Instance.SlideToRight(data.Duration);
 			}
+			else{
+				VisnovController.Instance.PlayNextCommand();
+			}
 		
 		}
 	}

@@ -103,8 +103,9 @@ public class ChatUIListener : MonoBehaviour
 	}
 
 	private void OpenMessage(){
-		// Unhooks both triggers first, so a later notif click or tap does not open the message a
-		// second time.
+		// Unhooks both triggers first, so a later notif click, tap, fast forward or skip does not
+		// open the message a second time.
+		_isExecuting = false;
 		ChatMessageViewer.Instance.OnNotifClicked -= OpenMessage;
 		ChatMessageViewer.Instance.DisableNotif();
 		ChatMessageViewer.Instance.ActivatePanel();
@@ -116,7 +117,6 @@ public class ChatUIListener : MonoBehaviour
 		// Moves the story on only after the phone's in-clip has played, so the next command does
 		// not start over the opening animation.
 		yield return new WaitForSeconds(ChatMessageViewer.Instance.PhoneAnimator.GetInClipLength());
-		_isExecuting = false;
 		VisnovController.Instance.PlayNextCommand();		
 	}	
 

@@ -71,7 +71,6 @@ public class EndChatListener: MonoBehaviour {
 	private IEnumerator DoWaitDisable() {
 		// Waits for the panel's close to finish before destroying the chat object.
 		yield return new WaitUntil(() => !ChatMessageViewer.Instance.ChatPanel.activeSelf);
-		_isExecuting = false;
 		Destroy(ChatMessageViewer.Instance.gameObject);
 		if ( MemoryManager.Instance != null ) {
 			MemoryManager.Instance.UnloadUnusedAssets();
@@ -84,7 +83,9 @@ public class EndChatListener: MonoBehaviour {
 
 	private void ForceEnd() {
 		ChatMessageViewer.Instance.DisablePanel();
-		// Unsubscribing here stops a second tap from starting another close.
+		// Unsubscribing here stops a second tap from starting another close, and clearing
+		// _isExecuting stops fast forward or skip from starting one.
+		_isExecuting = false;
 		TouchListener.Instance.OnScreenTap -= ForceEnd;
 		CoroutinePlayer.Instance.PlayCoroutine(DoWaitDisable());
 	}

@@ -15,6 +15,7 @@ public class SayChatUIListener : MonoBehaviour
     bool _isAnimating = false;
     bool _isExecuting = false;
     bool _fastForward = false;
+    bool _skip = false;
     bool _autoNext = false;
     SayChat _data;
 
@@ -146,7 +147,7 @@ public class SayChatUIListener : MonoBehaviour
     public void ForceEnd()
     {
         // Refused until the in-animation ends; WaitAnimation calls back here itself when
-        // fast-forward or auto-next is on.
+        // fast-forward, skip or auto-next is on.
         if (_isAnimating) return;
 
         TouchListener.Instance.OnScreenTap -= ForceEnd;
@@ -163,7 +164,7 @@ public class SayChatUIListener : MonoBehaviour
         yield return new WaitForSeconds(_box.Animator.GetInClipLength());
         
         _isAnimating = false;
-        if(_fastForward || _autoNext)
+        if(_fastForward || _skip || _autoNext)
         {
             ForceEnd();
         }
@@ -187,6 +188,7 @@ public class SayChatUIListener : MonoBehaviour
 
     void SetSkip(bool isSkip)
     {
+        _skip = isSkip;
         if (isSkip && _isExecuting && !_isAnimating)
         {
             ForceEnd();

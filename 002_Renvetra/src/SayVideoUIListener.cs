@@ -118,6 +118,7 @@ public class SayVideoUIListener : MonoBehaviour
         }
         else if (_hasFinishWriting)
         {
+            _hasFinishWriting = false;
             TouchListener.Instance.OnScreenTap -= ForceEnd;
             VisnovController.Instance.PlayNextCommand();
         }
