@@ -465,12 +465,12 @@ public static class AssetsManager
             visual.Body.name = tex_png.name;
             if (eyesPos != null)
             {
-                // The expected format is "x y" with one space, for example "12.5 -40". float.Parse
-                // follows the current culture and throws on bad input.
+                // The expected format is "x y" with one space, for example "12.5 -40", read with a
+                // decimal point whatever the device's culture. float.Parse throws on bad input.
                 string[] posString = eyesPos.Split(' ');
                 visual.EyesPosition = new Vector2 {
-                    x = float.Parse(posString[0]),
-                    y = float.Parse(posString[1])
+                    x = float.Parse(posString[0], System.Globalization.CultureInfo.InvariantCulture),
+                    y = float.Parse(posString[1], System.Globalization.CultureInfo.InvariantCulture)
                 };
             }
 
@@ -479,8 +479,8 @@ public static class AssetsManager
                 string[] posString = mouthPos.Split(' ');
                 visual.MouthPosition = new Vector2
                 {
-                    x = float.Parse(posString[0]),
-                    y = float.Parse(posString[1])
+                    x = float.Parse(posString[0], System.Globalization.CultureInfo.InvariantCulture),
+                    y = float.Parse(posString[1], System.Globalization.CultureInfo.InvariantCulture)
                 };
             }
 

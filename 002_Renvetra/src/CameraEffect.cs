@@ -89,8 +89,9 @@ public class CameraEffect : MonoBehaviour
             }
         }
 
-        // Records the target even if the last frame did not reach it.
+        // Lands on the target even if the last frame did not reach it.
         _fadeAlpha = targetAlpha;
+        ScreenFade.alpha = _fadeAlpha;
         if (fadeAction != null)
         {
             fadeAction();

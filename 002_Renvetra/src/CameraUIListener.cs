@@ -108,7 +108,7 @@ public class CameraUIListener : MonoBehaviour
 	private void SetFastForward(bool fastForward){
 		_fastForward = fastForward;
 		if (_fastForward && _isCameraShake){
-			CameraMover.Instance.ForceComplete();
+			CameraMover.Instance.ForceCompleteShake();
 		}
 	}
 
@@ -117,7 +117,7 @@ public class CameraUIListener : MonoBehaviour
 		if (isSkip)
 		{
 			if (_isCameraShake){
-				CameraMover.Instance.ForceComplete();
+				CameraMover.Instance.ForceCompleteShake();
 			}
 		}
 	}

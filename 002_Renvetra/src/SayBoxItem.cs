@@ -124,8 +124,8 @@ public class SayBoxItem : MonoBehaviour
 
         // The box resizes in place only when it is still showing the same speaker. Otherwise it is
         // re-anchored under the label with no tween.
-        if (Container == null && gameObject.activeSelf ||
-           Container != null && Container.activeSelf && _hasSameName)
+        if ((Container == null && gameObject.activeSelf ||
+           Container != null && Container.activeSelf) && _hasSameName)
         {
             AdjustBoxSize(name, isThinking, text, charaName);
         }
@@ -407,6 +407,7 @@ public class SayBoxItem : MonoBehaviour
     {
         if (_writerCoroutine != null)
         {
+            Writer.StopAnimation();
             StopCoroutine(_writerCoroutine);
             _writerCoroutine = null;
         }

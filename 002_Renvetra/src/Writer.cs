@@ -149,7 +149,7 @@ public class Writer : MonoBehaviour
 
         if (token.Params.Count > 0)
         {
-            waiting = float.Parse(token.Params[0]);
+            waiting = float.Parse(token.Params[0], System.Globalization.CultureInfo.InvariantCulture);
         }
 
         yield return new WaitForSeconds(waiting);
