@@ -247,4 +247,82 @@ public class ReadingTests
         Assert.Equal("Bo", VisnovSaveManager.BookmarkData.GetVariable("name").StringValue);
         Assert.False(VisnovSaveManager.BookmarkData.GetVariable("brave").BoolValue);
     }
+
+    // ---- listeners and viewers, on commands added to the open chapter ----
+
+    /// <summary>The chapter at its name prompt, where nothing else runs; the tokens become blocks of it and the first is played.</summary>
+    private static App Inline(string tokens)
+    {
+        App app = Taps(Reading(), 3);
+        var chapter = JsonConvert.DeserializeObject<Chapter>("{\"Id\":\"c1\",\"TokenList\":[" + tokens.Replace('\'', '"') + "]}");
+        VisnovController.Instance.Flowchart.CreateFlowchart(chapter);
+        return app.Do("call VisnovController[0].PlayBlock " + chapter.CommandList[0].BlockName);
+    }
+
+    private static string Line(string text)
+    {
+        return "{'Type':'Say','BlockName':'T','CharacterName':'[Narration]','ExpressionName':'default','Dialog':'" + text + "'}";
+    }
+
+    [Fact]
+    public void MusicPlayedWithoutAFadeDuringACrossfadeKeepsPlaying()
+    {
+        string tokens = string.Join(",", new[] { 0, 2, 0 }.Select(fade => "{'Type':'PlayBGM','BlockName':'T','SoundId':'bgm_rain','IsLoop':true,'FadeDuration':" + fade + "}"));
+        using (var app = Inline(tokens).Wait(4))
+        {
+            Assert.True(AudioManager.Instance.BGMSource.isPlaying && AudioManager.Instance.BGMSource.clip != null);
+        }
+    }
+
+    [Fact]
+    public void ABackgroundMovedUpGoesOn()
+    {
+        using (var app = Inline("{'Type':'MoveBG','BlockName':'T','To':'up','Duration':1}," + Line("The sky clears.")).Wait(3))
+        {
+            Assert.Contains("The sky clears.", App.Labels());
+        }
+    }
+
+    [Fact]
+    public void AWaitTagPausesForItsSecondsWhateverTheCulture()
+    {
+        using (var app = Inline(Line("Wait[w=0.5] for it.")))
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");  // a device that writes 0,5
+            try { app.Wait(3); }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
+            Assert.Contains("Wait for it.", App.Labels());
+        }
+    }
+
+    [Fact]
+    public void FastForwardToggledWhileAChatOpensOrClosesAdvancesOnce()
+    {
+        string tokens = "{'Type':'StartChat','BlockName':'T','PopUpText':'Hi','ChatTitle':'Anna','ShowNotif':false}," + Line("One.") + ","
+            + "{'Type':'EndChat','BlockName':'T'}," + Line("Two.") + "," + Line("Three.");
+        using (var app = Inline(tokens).Wait(0.1f))
+        {
+            app.Do("call VisnovController[0].StartFastForward").Do("call VisnovController[0].StopFastForward").Wait(3);
+            Assert.Contains("One.", App.Labels());                                     // not "Two." at once
+            app.Do("tap").Wait(1).Do("tap").Wait(0.1f);                                // the chat closes
+            app.Do("call VisnovController[0].StartFastForward").Do("call VisnovController[0].StopFastForward").Wait(3);
+            Assert.Contains("Two.", App.Labels());
+            Assert.DoesNotContain("Three.", App.Labels());
+        }
+    }
+
+    [Fact]
+    public void FastForwardAfterAVideoCallLineDoesNotAdvanceAgain()
+    {
+        string tokens = "{'Type':'SayVideoCall','BlockName':'T','CharacterName':'Anna','ExpressionName':'smile','Dialog':'Hello?','Position':'caller'},"
+            + "{'Type':'UserInput','BlockName':'T','VariableName':'name','Description':'Your name again'}," + Line("After the call.");
+        using (var app = Inline(tokens).Wait(3))
+        {
+            app.Do("tap").Wait(2);
+            Assert.Contains("Your name again", App.Labels());
+            app.Do("call VisnovController[0].StartFastForward").Do("call VisnovController[0].StopFastForward").Wait(2);
+            Assert.DoesNotContain("After the call.", App.Labels());
+        }
+    }
 }
