@@ -1,5 +1,9 @@
+using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using System.Linq;
+using System.Threading;
 using Newtonsoft.Json;
 using UnityEngine;
 using Xunit;
@@ -163,6 +167,65 @@ public class ReadingTests
         }
     }
 
+    [Fact]
+    public void TheLogOpenedWhileTheChaptersEndIsSavedKeepsNoRowsOfTheClearedLog()
+    {
+        using (var app = Reading("bookNightTrain"))
+        {
+            Taps(app, 1).Do("call LogViewer[0].UpdateLog").Wait(1);
+            app.Do("call ChoiceItem[0].OnChoiceClicked").Wait(3);
+            Taps(app, 2).Do("call EndChapterViewer[0].ClickContinue").Do("call LogViewer[0].UpdateLog").Wait(20);
+            Assert.Empty(EngineLoop.Errors);
+            Assert.Equal("HomeScreen", App.Scene);
+        }
+    }
+
+    [Fact]
+    public void AVariableSetBeforeARestartStartsAgainFromTheBooksValue()
+    {
+        using (var app = ToOrder(Reading()))
+        {
+            app.Do("call ChoiceItem[0].OnChoiceClicked").Wait(8);                      // Coffee: score + 1
+            Assert.Equal(1, VisnovSaveManager.BookmarkData.GetVariable("score").IntValue);
+            app.Do("call VNMenuViewer[0].BackToHome").Wait(10);
+            app.Do("call DetailViewer[0].SetUpDetail " + Book).Wait(1).Do("call DetailViewer[0].RestartChapter").Wait(20);
+            Assert.Contains("It is raining over the old town.", App.Labels());
+            Assert.Equal(0, VisnovSaveManager.BookmarkData.GetVariable("score").IntValue);
+        }
+    }
+
+    [Fact]
+    public void ABookmarkThatFailsToLoadShowsTheErrorAndItsRetryGoesOn()
+    {
+        using (var app = Reading())
+        {
+            app.Do("call VNMenuViewer[0].BackToHome").Wait(10);
+            app.Do("call DetailViewer[0].SetUpDetail " + Book).Wait(1).Do("call DetailViewer[0].PlayBook");
+            Assert.True(app.WaitFor(() => AssetsManager.Book == null));                // get_book is on its way
+            string map = Environment.GetEnvironmentVariable("UNITY_URL_MAP");
+            Environment.SetEnvironmentVariable("UNITY_URL_MAP", map.Replace("api.example/=http://127.0.0.1:" + App.Port, "api.example/=http://127.0.0.1:9"));
+            try { app.Wait(5); }                                                        // get_bookmark finds no server
+            finally { Environment.SetEnvironmentVariable("UNITY_URL_MAP", map); }
+            Assert.True(ErrorViewer.Instance.Container.activeSelf);
+            app.Do("call ErrorViewer[0].ClickRetry").Wait(20);
+            Assert.Equal("Engine", App.Scene);
+        }
+    }
+
+    [Fact]
+    public void APortraitsFacePositionIsReadTheSameOnACommaDecimalDevice()
+    {
+        using (var app = Reading())
+        {
+            File.WriteAllText(Path.Combine(App.DataDir, "GameAssets", Book, "Characters", "Anna", "anna_casual", "EyesPosition.txt"), "12.5 -40");
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try { Taps(app, 1); }                                                      // Anna's first line loads her portrait
+            finally { Thread.CurrentThread.CurrentCulture = culture; }
+            Assert.Contains(EngineLoop.Live(typeof(FaceAnimator)).Cast<FaceAnimator>(), f => f.EyesPosition.localPosition.x == 12.5f && f.EyesPosition.localPosition.y == -40f);
+        }
+    }
+
     // ---- the flowchart's rules, on the app's own Flowchart and VisnovController ----
 
     /// <summary>Plays inline tokens with the given variables; returns the dialogs said and whether the chapter ended.</summary>
@@ -246,5 +309,16 @@ public class ReadingTests
         Assert.Equal(expected, VisnovSaveManager.BookmarkData.GetVariable("score").IntValue);
         Assert.Equal("Bo", VisnovSaveManager.BookmarkData.GetVariable("name").StringValue);
         Assert.False(VisnovSaveManager.BookmarkData.GetVariable("brave").BoolValue);
+    }
+
+    [Fact]
+    public void AFlowchartMadeAgainForTheNextChapterStartsAtItsFirstBlock()
+    {
+        List<string> said = Play(Say("one", "Intro", true), Vars, out _);
+        Flowchart chart = VisnovController.Instance.Flowchart;
+        chart.ReInit();
+        chart.CreateFlowchart(JsonConvert.DeserializeObject<Chapter>("{\"Id\":\"c2\",\"TokenList\":[" + Say("two", "Main", true).Replace('\'', '"') + "]}"));
+        VisnovController.Instance.PlayBlock(chart.FirstBlock);
+        Assert.Equal(new[] { "one", "two" }, said);
     }
 }

@@ -436,8 +436,7 @@ public static class AssetsManager
         path = CreatePath(new string[] { Application.persistentDataPath, "GameAssets", Book.Id, "Characters", charaName, assetId, "EyesPosition.txt" });
         if (File.Exists(path))
         {
-            StreamReader streamReader = new StreamReader(path);
-            eyesPos = streamReader.ReadToEnd();
+            eyesPos = File.ReadAllText(path);
         }
         else
         {
@@ -449,8 +448,7 @@ public static class AssetsManager
         path = CreatePath(new string[] { Application.persistentDataPath, "GameAssets", Book.Id, "Characters", charaName, assetId, "MouthPosition.txt" });
         if (File.Exists(path))
         {
-            StreamReader streamReader = new StreamReader(path);
-            mouthPos = streamReader.ReadToEnd();
+            mouthPos = File.ReadAllText(path);
         }
         else
         {
@@ -465,12 +463,12 @@ public static class AssetsManager
             visual.Body.name = tex_png.name;
             if (eyesPos != null)
             {
-                // The expected format is "x y" with one space, for example "12.5 -40". float.Parse
-                // follows the current culture and throws on bad input.
+                // The expected format is "x y" with one space, for example "12.5 -40", with a dot
+                // whatever the device's culture. float.Parse throws on bad input.
                 string[] posString = eyesPos.Split(' ');
                 visual.EyesPosition = new Vector2 {
-                    x = float.Parse(posString[0]),
-                    y = float.Parse(posString[1])
+                    x = float.Parse(posString[0], System.Globalization.CultureInfo.InvariantCulture),
+                    y = float.Parse(posString[1], System.Globalization.CultureInfo.InvariantCulture)
                 };
             }
 
@@ -479,8 +477,8 @@ public static class AssetsManager
                 string[] posString = mouthPos.Split(' ');
                 visual.MouthPosition = new Vector2
                 {
-                    x = float.Parse(posString[0]),
-                    y = float.Parse(posString[1])
+                    x = float.Parse(posString[0], System.Globalization.CultureInfo.InvariantCulture),
+                    y = float.Parse(posString[1], System.Globalization.CultureInfo.InvariantCulture)
                 };
             }
 

@@ -12,8 +12,8 @@ public class Book : BookHeader
     }
 
     /// <summary>
-    /// Copies list containers but shares their Variable and ChapterHeader elements; a null other
-    /// leaves every field default, and null lists in other throw.
+    /// Copies the chapter and variable lists but shares their elements, the CG list and the genres;
+    /// a null other leaves every field default, and a null chapter or variable list in other throws.
     /// </summary>
     public Book(Book other)
     {
@@ -21,9 +21,17 @@ public class Book : BookHeader
         {
             this.Id = other.Id;
             this.Title = other.Title;
+            this.Alias = other.Alias;
             this.Summary = other.Summary;
+            this.AuthorName = other.AuthorName;
+            this.DetailAuthor = other.DetailAuthor;
+            this.AuthorId = other.AuthorId;
             this.IsCompleted = other.IsCompleted;
             this.ChapterList = new List<ChapterHeader>(other.ChapterList);
+            this.CGList = other.CGList;
+            this.ReleaseDay = other.ReleaseDay;
+            this.Genre = other.Genre;
+            this.Theme = other.Theme;
             this.UsedVariable = new List<Variable>(other.UsedVariable);
         }
     }

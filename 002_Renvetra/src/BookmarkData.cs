@@ -59,22 +59,22 @@ public class BookmarkData
 	}
 
 	/// <summary>
-	/// Working copy and saved set are separate lists but share the Variable objects, so changing a
-	/// value inside one shows in both.
+	/// Working copy and saved set hold copies of each other's Variable objects, so changing a value
+	/// inside one leaves the other as it is.
 	/// </summary>
 	public void ReplaceTemp()
 	{
-		TempVar = new List<Variable>(Variables);
+		TempVar = Variables.ConvertAll(v => v.Copy());
 	}
 
 	public void ReplaceOriginal()
 	{
-		Variables = new List<Variable>(TempVar);
+		Variables = TempVar.ConvertAll(v => v.Copy());
 	}
 
 	public void ReplaceAll(List<Variable> data)
 	{
-		Variables = new List<Variable>(data);
-		TempVar = new List<Variable>(data);
+		Variables = data.ConvertAll(v => v.Copy());
+		TempVar = data.ConvertAll(v => v.Copy());
 	}
 }

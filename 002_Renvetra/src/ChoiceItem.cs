@@ -72,7 +72,11 @@ public class ChoiceItem : MonoBehaviour {
         _isAvailable = false;
         ChoiceText.text = TextTagParser.ReplaceVariable(text);
         CanBeClicked = false;
+        // A slot freed a moment ago may still be animating out: that animation stops here and the
+        // in-animation plays again, so it does not hide this choice when it ends.
+        StopAllCoroutines();
         gameObject.SetActive(true);
+        Animator.AnimateIn();
         StartCoroutine(WaitInAnim());
     }
 

@@ -93,7 +93,7 @@ public class DataLoader : MonoBehaviour
 	
 	private IEnumerator WaitLoadBookmark()
 	{
-		VisnovSaveManager.LoadBookmark(AssetsManager.Book.Id);
+		VisnovSaveManager.LoadBookmark(AssetsManager.Book.Id, FailLoadBookmark);
     	// Waits for VisnovSaveManager to finish the bookmark and state, then resets the flag so
     	// the next book starts fresh.
     	yield return new WaitUntil(() => VisnovSaveManager.HasLoadBookmark);
@@ -106,6 +106,11 @@ public class DataLoader : MonoBehaviour
 	{
 		Debug.Log(errorCode + " : " + msg);
 		OnLoadError.Invoke(errorCode, msg, LoadBook);
+	}
+
+	private void FailLoadBookmark(int errorCode, string msg)
+	{
+		OnLoadError.Invoke(errorCode, msg, () => VisnovSaveManager.LoadBookmark(AssetsManager.Book.Id, FailLoadBookmark));
 	}
 
 	

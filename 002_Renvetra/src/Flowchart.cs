@@ -43,6 +43,7 @@ public class Flowchart : MonoBehaviour
         BlockList = new Dictionary<string, Block>();
         PrevCommand = null;
         CurrCommand = null;
+        FirstBlock = null;
         ActiveCommands = new List<Command>();
 
     }
@@ -81,8 +82,7 @@ public class Flowchart : MonoBehaviour
 
         BlockList.Add(blockName, block);
 
-        // FirstBlock is set once and never reset by ReInit, so a reused flowchart keeps the
-        // earlier chapter's entry name.
+        // FirstBlock is set once per chapter; ReInit clears it for the next one.
         if (string.IsNullOrEmpty(FirstBlock))
         {
             FirstBlock = blockName;

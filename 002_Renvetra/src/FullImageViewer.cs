@@ -240,6 +240,8 @@ public class FullImageViewer : MonoBehaviour
         {
             NormalContainer.SetActive(true);
             PremiumContainer.SetActive(false);
+            GemContainer.SetActive(false);
+            PremiumParticle.SetActive(false);
         }
 
         InTween.Play(true);
@@ -310,6 +312,7 @@ public class FullImageViewer : MonoBehaviour
 
         _currentItem = 0;
         _isClicked = false;
+        PremiumChoosen.SetActive(false);
         Container.SetActive(false);
     }
 }

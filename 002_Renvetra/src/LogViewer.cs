@@ -34,9 +34,12 @@ public class LogViewer : MonoBehaviour
 			}
 		}
 
+		// Rows past the end of a cleared or shorter log are hidden.
 		for (int i = 0; i < Items.Count; i++)
 		{
-			Items[i].SetLog(VisnovSaveManager.LogData.Logs[i].Name, VisnovSaveManager.LogData.Logs[i].Dialog);
+			Items[i].gameObject.SetActive(i < VisnovSaveManager.LogData.Logs.Count);
+			if (i < VisnovSaveManager.LogData.Logs.Count)
+				Items[i].SetLog(VisnovSaveManager.LogData.Logs[i].Name, VisnovSaveManager.LogData.Logs[i].Dialog);
 		}
 
 		StartCoroutine(WaitActive());

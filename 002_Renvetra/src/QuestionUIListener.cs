@@ -58,8 +58,8 @@ public class QuestionUIListener : MonoBehaviour
         _result.Answers = new List<string>();
         _result.AnswerIndex = new List<int>();
 
-        // Subscribed on every question set and never removed, so a second set adds AllAnswered
-        // again and it then runs once per set shown.
+        // Subscribed once, however many question sets are shown.
+        QuestionViewer.Instance.OnAllAnswered -= AllAnswered;
         QuestionViewer.Instance.OnAllAnswered += AllAnswered;
 
         QuestionViewer.Instance.SetQuestions(AssetsManager.Chapter.Questions.ToArray());

@@ -80,7 +80,17 @@ public class QuestionViewer : MonoBehaviour
     IEnumerator SpawnQuestions(Question[] questions)
     {
         Container.SetActive(true);
+        // An earlier quiz's questions are hidden and its backgrounds go back to their pool.
+        if (_items != null)
+            _items.ForEach(item => item.gameObject.SetActive(false));
+        for (int i = 0; i < _scrollBGs.Count; i++)
+        {
+            _scrollBGs[i].SetActive(false);
+            ScrollBGPool.ReturnPooledObject();
+        }
+        _scrollBGs.Clear();
         _items = new List<QuestionItem>();
+        _currQuestion = 0;
 
         for (int i = 0; i < questions.Length; i++)
         {
@@ -113,7 +123,6 @@ public class QuestionViewer : MonoBehaviour
         
         QuestionTable.Reposition();
         CenterOnChild.CenterOn(_items[0].gameObject.transform);
-        // _currQuestion is never reset here, so a second quiz starts on the previous page index.
         Page.text = (_currQuestion + 1) + "/" + _items.Count;
         _hasReposition = false;
     }

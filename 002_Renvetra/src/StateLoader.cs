@@ -206,11 +206,11 @@ public class StateLoader : MonoBehaviour
       {
         VisnovSaveManager.BookmarkData.ReplaceTemp();
         VisnovController.Instance.PlayStart();
+        yield break;
       }
     }
 
-    // i stays -1 only for an empty command list. It can also equal Count after the SetVariable
-    // step. Either case falls back to PlayStart.
+    // i stays -1 only for an empty command list, which falls back to PlayStart.
     if(i >= 0 && i < block.CommandList.Count)
     {
       VisnovController.Instance.JumpTo(block, i);

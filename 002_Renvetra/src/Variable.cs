@@ -12,4 +12,9 @@ public class Variable
     public string StringValue;
     public int IntValue;
     public bool BoolValue;
+
+    public Variable Copy()
+    {
+        return (Variable)MemberwiseClone();
+    }
 }

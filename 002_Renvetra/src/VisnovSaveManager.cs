@@ -26,6 +26,7 @@ public static class VisnovSaveManager
 	/// </summary>
 	private static bool _hasLoadBookmark = false;
 	public static bool HasLoadBookmark {  get { return _hasLoadBookmark; } set { _hasLoadBookmark = value; } }
+	private static UnityAction<int, string> _onLoadFailed;
 
 	#region Save
 	
@@ -170,10 +171,11 @@ public static class VisnovSaveManager
     #region Load
     /// <summary>
     /// Starts a two-step load: the bookmark first, then its state in SuccessLoadBookmark.
-    /// Completion is signalled only by HasLoadBookmark.
+    /// Completion is signalled only by HasLoadBookmark; a failure of either step goes to onFailed.
     /// </summary>
-    public static void LoadBookmark(string bookId)
+    public static void LoadBookmark(string bookId, UnityAction<int, string> onFailed)
     {
+    	_onLoadFailed = onFailed;
     	if (BookmarkData == null) 
         {
         	BookmarkData = new BookmarkData();
@@ -199,12 +201,12 @@ public static class VisnovSaveManager
         	BookmarkData.BookId = AssetsManager.Book.Id;
         }
         
-        // A missing or empty list is seeded from the book's UsedVariable. The new list holds the
-        // same Variable objects, so Variables and TempVar entries are shared rather than copied.
+        // A missing or empty list is seeded with copies of the book's UsedVariable, so Variables,
+        // TempVar and the book's defaults change apart.
         if (BookmarkData.Variables == null || BookmarkData.Variables.Count == 0)
         {
         	if (AssetsManager.Book.UsedVariable != null) {
-	        	BookmarkData.Variables = new List<Variable>(AssetsManager.Book.UsedVariable);
+	        	BookmarkData.Variables = AssetsManager.Book.UsedVariable.ConvertAll(v => v.Copy());
 	        }
 	        else
 	        {
@@ -215,7 +217,7 @@ public static class VisnovSaveManager
         if (BookmarkData.TempVar == null || BookmarkData.TempVar.Count == 0)
         {
         	if (AssetsManager.Book.UsedVariable != null) {
-	        	BookmarkData.TempVar = new List<Variable>(AssetsManager.Book.UsedVariable);
+	        	BookmarkData.TempVar = AssetsManager.Book.UsedVariable.ConvertAll(v => v.Copy());
 	        }
 	        else
 	        {
@@ -234,11 +236,12 @@ public static class VisnovSaveManager
     }
     
     /// <summary>
-    /// A failure here never sets HasLoadBookmark, so a caller waiting on it keeps waiting.
+    /// A failure here never sets HasLoadBookmark; the caller hears of it through onFailed.
     /// </summary>
     private static void FailLoadBookmark(int errorCode, string msg)
     {
     	Debug.Log(errorCode + " : " + msg);
+    	_onLoadFailed(errorCode, msg);
     }
     
     private static void SuccessLoadState(JObject jsonObject)
@@ -258,6 +261,7 @@ public static class VisnovSaveManager
     private static void FailLoadState(int errorCode, string msg)
     {
     	Debug.Log(errorCode + " : " + msg);
+    	_onLoadFailed(errorCode, msg);
     }
     #endregion
     
