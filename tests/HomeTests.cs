@@ -186,7 +186,8 @@ public class HomeTests
             Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
             Assert.False(news.IsNotifAvailable());
             Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
-            Assert.False(news.IsNotifAvailable());
+            try { Assert.False(news.IsNotifAvailable()); }
+            finally { Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture; }
 
             // Ten hours later; the news picture is gone from the server.
             PlayerPrefs.SetString("g_survey", "2020-01-01");

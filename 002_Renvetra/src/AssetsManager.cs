@@ -436,8 +436,7 @@ public static class AssetsManager
         path = CreatePath(new string[] { Application.persistentDataPath, "GameAssets", Book.Id, "Characters", charaName, assetId, "EyesPosition.txt" });
         if (File.Exists(path))
         {
-            StreamReader streamReader = new StreamReader(path);
-            eyesPos = streamReader.ReadToEnd();
+            eyesPos = File.ReadAllText(path);
         }
         else
         {
@@ -449,8 +448,7 @@ public static class AssetsManager
         path = CreatePath(new string[] { Application.persistentDataPath, "GameAssets", Book.Id, "Characters", charaName, assetId, "MouthPosition.txt" });
         if (File.Exists(path))
         {
-            StreamReader streamReader = new StreamReader(path);
-            mouthPos = streamReader.ReadToEnd();
+            mouthPos = File.ReadAllText(path);
         }
         else
         {
