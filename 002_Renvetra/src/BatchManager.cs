@@ -194,6 +194,7 @@ public static class BatchManager
         else
         {
             // Clear IAP Batch
+            IAPBatch.IapId = string.Empty;
             LocalStorageRepository.SetString("ds_iapbatch", string.Empty);
 
             SendFailBatch();

@@ -316,5 +316,6 @@ public static class HomeAssetsManager
             if (!_shopImages.ContainsKey(id))
                 _shopImages.Add(id, imageWWW.texture);
         }
+        imageWWW.Dispose();
     }
 }

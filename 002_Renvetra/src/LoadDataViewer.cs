@@ -79,7 +79,7 @@ public class LoadDataViewer : MonoBehaviour
     public void ClickBindData()
     {
         if (!string.IsNullOrEmpty(Email.value)) {
-            var rx = new Regex(@"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,3})+)$");
+            var rx = new Regex(@"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,})+)$");
             var match = rx.Match(Email.value);
 
             if (match.Success) {

@@ -19,9 +19,9 @@ public class NotifManager{
         if (IsNotifOn) {
             // The delay is cut to whole seconds, so 15.9 becomes 15. While the setting is off, the
             // scheduled notification is cancelled instead.
-            LocalNotifAndroid.SendNotification(0, new System.TimeSpan(0, 0, (int)delay), title, message);
+            LocalNotifAndroid.SendNotification(id, new System.TimeSpan(0, 0, (int)delay), title, message);
         } else {
-            LocalNotifAndroid.CancelNotification (0);
+            LocalNotifAndroid.CancelNotification (id);
         }
     }
 }

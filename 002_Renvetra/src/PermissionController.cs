@@ -53,6 +53,7 @@ public class PermissionController : MonoBehaviour{
         // Runs when the app comes back to the foreground after OpenAppSetting. The check is
         // repeated because the player may or may not have granted access in settings.
         if (!pause && _isAppSettingOpen) {
+            _isAppSettingOpen = false;
             if (!HasPermission(PermissionType.WRITE_EXTERNAL)) {
                 Viewer.ShowPermission();
             } else {
@@ -71,13 +72,14 @@ public class PermissionController : MonoBehaviour{
 
     public void CheckPermission(PermissionType type, UnityAction actionSuccess, UnityAction actionNonSuccess, UnityAction actionNotPermitted)
     {
-        // On API levels below 23 the method returns early and calls none of the three callbacks.
+        // On API levels below 23 the permission was granted at install, so the success callback runs at once.
         using (var version = new AndroidJavaClass("android.os.Build$VERSION"))
         {
             int sdkInt = version.GetStatic<int>("SDK_INT");
             //Devices up to lollipop don't need to ask for runtime permission
             if (sdkInt < 23)
             {
+                actionSuccess.Invoke();
                 return;
             }
         }

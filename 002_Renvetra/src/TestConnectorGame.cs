@@ -41,6 +41,7 @@ public class TestConnectorGame : MonoBehaviour
     public Text PopupTxt;
     public Button YesButton;
     private string path_download;
+    private string _popupFormat;
 
     [Space(10)]
     [Header("Buy Premium Choice")]
@@ -230,9 +231,10 @@ public class TestConnectorGame : MonoBehaviour
                 Debug.Log(jsonPath);
                 string path = (string)jsonPath["path"];
                 string needStr = (string)jsonPath["need_storage"];
-                // PopupTxt.text is used as a format string with {0} and is overwritten here, so a
-                // second run formats the already-filled text and the placeholder is gone.
-                PopupTxt.text = string.Format(PopupTxt.text, needStr);
+                // PopupTxt.text holds the format string with {0}; it is kept on the first run, so a
+                // later run formats the same text again.
+                if (_popupFormat == null) _popupFormat = PopupTxt.text;
+                PopupTxt.text = string.Format(_popupFormat, needStr);
 
                 PopupScreen.SetActive(true);
                 // Clearing listeners first keeps repeated runs from stacking several downloads on

@@ -75,6 +75,7 @@ public class TestLoad : MonoBehaviour {
                 }
             }
         }
+        Destroy(avatarAsset);
     }
 
     public void UpdateEyeTexture(Texture2D eyeTexture)

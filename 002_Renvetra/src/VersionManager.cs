@@ -66,9 +66,9 @@ public class VersionManager : MonoBehaviour
                 if (_xmlText.Length > 0 && _xmlText [0] != '<') {
                     _xmlText = _xmlText.Remove (0, 1);
                 }
-                www.Dispose ();
                 ParseXML (_xmlText);
             }
+            www.Dispose ();
 
             // If the download or parse fails, the bundle fields keep their earlier values, which
             // are 0 on a first check, so the result is None with the connection flag true. For

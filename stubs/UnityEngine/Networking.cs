@@ -163,6 +163,8 @@ namespace UnityEngine.Networking
         /// <summary>True after a connection or file failure; an HTTP error status is not one (its text is in error).</summary>
         public bool isError { get { return isDone && _fetch.networkError; } }
         public string error { get { return isDone ? _fetch.error : null; } }
+        /// <summary>The HTTP status once answered (200 for a read file); 0 before that and after a connection failure.</summary>
+        public long responseCode { get { return isDone ? _fetch.status : 0; } }
         public float downloadProgress { get { return _fetch == null ? 0f : _fetch.progress; } }
     }
 

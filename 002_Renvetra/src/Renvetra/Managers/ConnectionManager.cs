@@ -183,7 +183,7 @@ namespace Renvetra.Managers
 			// Error while connecting to server
 			// Failed to send HTTP request 
 			// Error whisle receiving data
-			if (www.isError)
+			if (www.isError || www.responseCode >= 400)
 			{	
 				if (onError != null)
 					onError.Invoke(9999, www.error);			   
@@ -257,7 +257,7 @@ namespace Renvetra.Managers
 
 			yield return new WaitUntil( () => www.isDone  );
 
-			if(www.isError)
+			if(www.isError || www.responseCode >= 400)
 			{			
 				Debug.LogError(www.error);
 				if (onError != null) onError.Invoke( 9999, www.error );
@@ -308,9 +308,10 @@ namespace Renvetra.Managers
 
 				yield return new WaitUntil( () => www.isDone  );
 
-				if(www.isError)
+				if(www.isError || www.responseCode >= 400)
 				{			
-					continue;
+					if (onError != null) onError.Invoke( 9999, www.error );
+					yield break;
 				}
 
 				yield return StartCoroutine( SaveFile( www.downloadHandler.data, savepath ) );
@@ -348,7 +349,7 @@ namespace Renvetra.Managers
 
 			yield return www.Send();
 
-			if (www.isError)
+			if (www.isError || www.responseCode >= 400)
 			{	
 				if (onError != null)
 					onError.Invoke(9999, www.error);			   
@@ -428,7 +429,7 @@ namespace Renvetra.Managers
 
 			yield return www.Send();
 
-			if (www.isError)
+			if (www.isError || www.responseCode >= 400)
 			{	
 				if (onError != null)
 					onError.Invoke(9999, www.error);			   
