@@ -185,7 +185,7 @@ public class HomeTests
             PlayerPrefs.SetInt("has_play", 1);
             Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
             Assert.False(news.IsNotifAvailable());
-            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("ar-SA");
             try { Assert.False(news.IsNotifAvailable()); }
             finally { Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture; }
 

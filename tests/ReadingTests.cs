@@ -110,6 +110,21 @@ public class ReadingTests
         }
     }
 
+    [Fact]
+    public void AChapterStartedBeforeTheDevicesCultureChangedStillEnds()
+    {
+        using (var app = Reading("bookNightTrain"))
+        {
+            Taps(app, 1).Do("call ChoiceItem[0].OnChoiceClicked").Wait(3);
+            Taps(app, 2);
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("ar-SA");              // its start time was written before
+            try { app.Do("call EndChapterViewer[0].ClickContinue").Wait(20); }
+            finally { Thread.CurrentThread.CurrentCulture = culture; }
+            Assert.Equal("HomeScreen", App.Scene);
+        }
+    }
+
     /// <summary>A new player, who goes straight into the tutorial chapter.</summary>
     private static App Tutorial(App app)
     {

@@ -182,7 +182,7 @@ public class InitialLoader : MonoBehaviour
     private void SkipLogin(bool skipNext)
     {
         if (skipNext) {
-            LocalStorageRepository.SetString("skip_start", DateTime.UtcNow.ToString());
+            LocalStorageRepository.SetString("skip_start", DateTime.UtcNow.ToString("s"));
             LocalStorageRepository.SetInt("skip_login", 1);
         }
 

@@ -177,8 +177,7 @@ public static class MyAnalytics
         GameAnalyticsSDK.GameAnalytics.NewDesignEvent("EndChapter:" + AssetsManager.Book.Alias + "_ch" + chapterKey, 1);
         GameAnalyticsSDK.GameAnalytics.NewDesignEvent("EndChapter:" + AssetsManager.Book.Alias + "_ch" + chapterKey + ":Day_" + currDay, 1);
 
-        // Parsed in the current culture. A stored value written under a different culture may fail
-        // to parse or parse wrongly.
+        // Stored in the sortable format, which parses in any culture.
         DateTime dt1 = Convert.ToDateTime(LocalStorageRepository.GetString("start_" + chapterId, DateTime.UtcNow.ToString()));
         TimeSpan ts = DateTime.UtcNow - dt1;
         

@@ -790,7 +790,7 @@ public class VisnovController : MonoBehaviour
 		// value.
 		string strStart = LocalStorageRepository.GetString("start_" + AssetsManager.Chapter.Id, string.Empty);
 		if(string.IsNullOrEmpty(strStart))
-			LocalStorageRepository.SetString("start_" + AssetsManager.Chapter.Id, DateTime.UtcNow.ToString());
+			LocalStorageRepository.SetString("start_" + AssetsManager.Chapter.Id, DateTime.UtcNow.ToString("s"));
 
 		// Starting the chapter clears the ended flag that ContinueChapter reads.
 		VisnovSaveManager.BookmarkData.LatestChapterEnded = false;
