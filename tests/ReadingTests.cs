@@ -366,10 +366,10 @@ public class ReadingTests
     {
         using (var app = Inline(Line("Wait[w=0.5] for it.")))
         {
-            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
-            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");  // a device that writes 0,5
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");              // a device that writes 0,5
             try { app.Wait(3); }
-            finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
+            finally { Thread.CurrentThread.CurrentCulture = culture; }
             Assert.Contains("Wait for it.", App.Labels());
         }
     }
