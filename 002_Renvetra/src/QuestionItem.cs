@@ -23,20 +23,20 @@ public class QuestionItem : MonoBehaviour
 		_questIndex = index;
 	}
 
-	public void SetChoice(string[] questions)
+	public void SetChoice(string[] choices)
 	{
-		StartCoroutine(SpawnItem(questions));
+		StartCoroutine(SpawnItem(choices));
 	}
 
 	/// <summary>
 	/// Answers appear one every 0.05 s; for 4 answers layout runs after about 0.2 s.
 	/// </summary>
-	private IEnumerator SpawnItem(string[] questions)
+	private IEnumerator SpawnItem(string[] choices)
 	{
 		Container.SetActive(true);
 		_items = new List<QuestChoiceItem>();
 
-		for (int i = 0; i < questions.Length; i++)
+		for (int i = 0; i < choices.Length; i++)
 		{
 			GameObject obj = ChoicePool.GetPooledObject();
 			yield return new WaitForSeconds(0.05f);
@@ -46,7 +46,7 @@ public class QuestionItem : MonoBehaviour
 
 			if (item != null)
 			{
-				item.SetChoice(_questIndex, questions[i], i);
+				item.SetChoice(_questIndex, choices[i], i);
 				// Each answer passes its index i, the position in the given array.
 				item.OnClicked += QuestionUIListener.Instance.InputAnswer;
 				_items.Add(item);

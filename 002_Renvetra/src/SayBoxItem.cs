@@ -43,8 +43,8 @@ public class SayBoxItem : MonoBehaviour
     private bool _hasSameName = true;
     private bool _hasSameExpression;
     private WaitForSeconds _closeAnimation;
-    private WaitForSeconds _wait3Seconds;
-    private WaitForSeconds _wait1Seconds;
+    private WaitForSeconds _waitPoint3Seconds;
+    private WaitForSeconds _waitPoint1Seconds;
 
     private string _bodyId;
     private string _eyesId;
@@ -69,9 +69,8 @@ public class SayBoxItem : MonoBehaviour
     void Start()
     {
         _closeAnimation = new WaitForSeconds(BoxAnimator.GetOutClipLength());
-        // Despite the names, these waits are 0.3 s and 0.1 s.
-        _wait3Seconds = new WaitForSeconds(0.3f);
-        _wait1Seconds = new WaitForSeconds(0.1f);
+        _waitPoint3Seconds = new WaitForSeconds(0.3f);
+        _waitPoint1Seconds = new WaitForSeconds(0.1f);
     }
 
     public void SetBodySprite(Sprite portrait, string bodyId)
@@ -309,7 +308,7 @@ public class SayBoxItem : MonoBehaviour
                 EmotionAnimator.Animate(_prevExpression);
             }
         }
-        yield return _wait3Seconds;
+        yield return _waitPoint3Seconds;
         _prevExpression = expressionId.ToLower();
         if (FaceAnimator != null)
         {
@@ -427,9 +426,9 @@ public class SayBoxItem : MonoBehaviour
         }
         
         // There is a 0.1 s pause on each side of the typing before completion is reported.
-        yield return _wait1Seconds;
+        yield return _waitPoint1Seconds;
         yield return StartCoroutine(Writer.Write());
-        yield return _wait1Seconds;
+        yield return _waitPoint1Seconds;
         OnWriteCompleted();
     }
 

@@ -577,15 +577,15 @@ namespace Renvetra.API
         /// </summary>
         private string Checksum(params string[] extra)
         {
-            var json = _checksumPrefix;
+            var text = _checksumPrefix;
             foreach (var x in extra)
             {
                 if (string.IsNullOrEmpty(x))
                     continue;
 
-                json += "_" + x;
+                text += "_" + x;
             }
-            return ConnectionManager.GetHash(json);
+            return ConnectionManager.GetHash(text);
         }
 
         /// <summary>

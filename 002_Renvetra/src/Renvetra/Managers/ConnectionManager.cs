@@ -592,13 +592,13 @@ namespace Renvetra.Managers
 
 				using (MemoryStream msDecrypt = new MemoryStream(bytes))
 				{
-					using (CryptoStream srDecrypt = new CryptoStream(msDecrypt, decryptor, CryptoStreamMode.Read))
+					using (CryptoStream csDecrypt = new CryptoStream(msDecrypt, decryptor, CryptoStreamMode.Read))
 					{
 						// Read the decrypted bytes from the decrypting stream
 						// and place them in a string.
-						using (StreamReader swDecrypt = new StreamReader(srDecrypt))
+						using (StreamReader srDecrypt = new StreamReader(csDecrypt))
 						{
-							plaintext =  swDecrypt.ReadToEnd();
+							plaintext =  srDecrypt.ReadToEnd();
 						}
 					}
 				}
