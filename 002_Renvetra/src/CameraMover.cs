@@ -87,7 +87,7 @@ public class CameraMover : MonoBehaviour
     private void Move(GameObject target)
     {
         _isMoving = true;
-        this.Camera.transform.DOMove(target.transform.position, .5f).SetEase(Ease.InOutCirc).OnComplete(MovementComplete);
+        this.Camera.transform.DOMove(target.transform.position, Constant.CAMERA_SPEED).SetEase(Ease.InOutCirc).OnComplete(MovementComplete);
     }
 
     private void MovementComplete() {

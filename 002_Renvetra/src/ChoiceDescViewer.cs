@@ -88,7 +88,7 @@ public class ChoiceDescViewer : MonoBehaviour
 
     IEnumerator DisableDesc()
     {
-        yield return new WaitForSeconds(3f);
+        yield return new WaitForSeconds(Constant.DESC_SCREEN_TIME);
 
         Container.SetActive(false);
         _disableCoroutine = null;

@@ -52,7 +52,7 @@ public class ChoiceErrorViewer : MonoBehaviour {
         for(int i = 0; i < IAPDataManager.SpecialPopUp.Count; i++) {
             if(IAPDataManager.SpecialPopUp[i].IsAvailable) {
                 // Type 6 offers are marked triggered as soon as they are shown.
-                if(IAPDataManager.SpecialPopUp[i].Type == 6) {
+                if(IAPDataManager.SpecialPopUp[i].Type == IAPProductType.TriggerEvent) {
                     IAPDataManager.SpecialPopUp[i].IsTriggered = true;
                 }
                 Item.SetId(IAPDataManager.SpecialPopUp[i].CodeIAP);

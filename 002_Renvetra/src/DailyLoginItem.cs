@@ -83,7 +83,7 @@ public class DailyLoginItem: MonoBehaviour {
 	/// Unlike the other containers these are not null-checked and must be assigned.
 	/// </summary>
 	private void SetType() {
-		if(_bonusType == 0) {
+		if(_bonusType == (int)LoginRepository.Bonuses.Gem) {
 			GemContainer.SetActive(true);
 			EnergyContainer.SetActive(false);
 		} else {

@@ -115,7 +115,7 @@ public class EnergyViewer : MonoBehaviour {
     public void SetEnergy(int energy) {
         _energy = energy;
         _energyView = energy;
-        EnergyLabel.text = string.Format("{0}/{1}", energy, 2);
+        EnergyLabel.text = string.Format("{0}/{1}", energy, Constant.MAX_ENERGY);
     }
      
     public void SetTimer(int seconds) {
@@ -133,12 +133,12 @@ public class EnergyViewer : MonoBehaviour {
     /// </summary>
     public void ReduceView(int amount) {
         _energyView -= amount;
-        EnergyLabel.text = string.Format("{0}/{1}", _energyView, 2);
+        EnergyLabel.text = string.Format("{0}/{1}", _energyView, Constant.MAX_ENERGY);
     }
 
     public void AddView(int amount)
     {
         _energyView += amount;
-        EnergyLabel.text = string.Format("{0}/{1}", _energyView, 2);
+        EnergyLabel.text = string.Format("{0}/{1}", _energyView, Constant.MAX_ENERGY);
     }
 }

@@ -75,7 +75,7 @@ public class EventLoginViewer : MonoBehaviour
                     RewardAnimation.SetActive(false);
                     // A bonus type of 1 shows the energy (key) icon; every other type shows the
                     // gem icon.
-                    if (LoginManager.CampaignLoginRepo.BonusType[i] == 1)
+                    if (LoginManager.CampaignLoginRepo.BonusType[i] == (int)LoginRepository.Bonuses.Energy)
                     {
                         EnergyContainer.SetActive(true);
                         GemContainer.SetActive(false);

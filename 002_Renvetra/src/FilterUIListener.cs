@@ -33,10 +33,10 @@ public class FilterUIListener : MonoBehaviour {
 
     public void FilterBook (int type, string id)
     {
-        if(type == 0)
+        if(type == (int)EnumList.QFilter.None)
         { 
             return;
-        } else if (type == 1)
+        } else if (type == (int)EnumList.QFilter.Book)
         {
 			Book book = HomeDataManager.GetBook(id);
 			if (book == null)
@@ -48,7 +48,7 @@ public class FilterUIListener : MonoBehaviour {
 			PageViewer.OpenSetting();
             return;
         }
-        else if (type == 2)
+        else if (type == (int)EnumList.QFilter.Author)
         {
 			// The list title comes from the first book's author, so an empty result returns early.
 			System.Collections.Generic.List<Book> bookList = HomeDataManager.GetByAuthor(id);
@@ -58,7 +58,7 @@ public class FilterUIListener : MonoBehaviour {
 			Viewer.SetBooks(bookList[0].AuthorName, bookList);
 			PageViewer.OpenSetting();
 			return;
-        } else if (type == 3)
+        } else if (type == (int)EnumList.QFilter.Genre)
         {
             // The genre name is read from GenreList, so an unknown id is rejected before lookup.
             if (!HomeDataManager.GenreList.ContainsKey(id))

@@ -244,7 +244,7 @@ public static class HomeDataManager {
         {
             for (int i = 0; i < FeaturedBooks.List.Count; i++)
             {
-                if (FeaturedBooks.List[i].Type == 0)
+                if (FeaturedBooks.List[i].Type == (int)FeaturedViewer.FEATURED_TYPE.BOOK)
                 {
                     result.Add(FeaturedBooks.List[i].Link);
                 }

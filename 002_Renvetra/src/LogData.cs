@@ -19,7 +19,7 @@ public class LogData
 			if (Logs[Logs.Count-1].Index == log.Index) return;
 		}
 
-		if (Logs.Count < 40)
+		if (Logs.Count < Constant.MAX_LOG)
 		{
 			Logs.Add(log);
 		}

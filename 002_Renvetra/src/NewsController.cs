@@ -131,7 +131,7 @@ public class NewsController : MonoBehaviour
             for (int i = 0; i < HomeDataManager.News.List.Count; i++)
             {
                 // Type 2 entries are surveys, which SurveyController shows instead.
-                if(HomeDataManager.News.List[i].Type == 2) continue;
+                if(HomeDataManager.News.List[i].Type == (int)EnumList.NewsType.SurveyHome) continue;
                 
                 bool isLog = LocalStorageRepository.GetInt("nlog_" + HomeDataManager.News.List[i].Id, 0) == 1;
                 if (!isLog)

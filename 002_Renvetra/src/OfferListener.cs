@@ -42,7 +42,7 @@ public class OfferListener : MonoBehaviour {
         bool isPopUp = false;
         for (int i = 0; i < IAPDataManager.SpecialPopUp.Count; i++) {
             if (IAPDataManager.SpecialPopUp[i].IsAvailable) {
-                if (IAPDataManager.SpecialPopUp[i].Type == 6) {
+                if (IAPDataManager.SpecialPopUp[i].Type == IAPProductType.TriggerEvent) {
                     IAPDataManager.SpecialPopUp[i].IsTriggered = true;
                 }
                 Viewer.Item.OnClickBuy = BuyItem;

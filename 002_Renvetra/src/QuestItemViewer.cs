@@ -50,7 +50,7 @@ public class QuestItemViewer : MonoBehaviour
 	public void SetReward(int type, int qty)
 	{
 		// Type 0 means gems; any other value shows the energy icon.
-		if (type == 0)
+		if (type == (int)EnumList.QRewardType.Gem)
 		{
 			GemIcon.SetActive(true);
 			EnergyIcon.SetActive(false);

@@ -27,7 +27,7 @@ public class SurveyController : MonoBehaviour
             // Has no break, so the last Type 2 entry wins when there are several.
             for (int i = 0; i < HomeDataManager.News.List.Count; i++)
             {
-                if (HomeDataManager.News.List[i].Type == 2)
+                if (HomeDataManager.News.List[i].Type == (int)EnumList.NewsType.SurveyHome)
                 {
                     _surveyIdx = i;
                 }

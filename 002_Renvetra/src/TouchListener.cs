@@ -93,7 +93,7 @@ public class TouchListener : MonoBehaviour
 					bool aboveBottom = Input.mousePosition.y > bottomBoundary;
 					bool belowTop = Input.mousePosition.y < topBoundary;
 
-					if(aboveBottom && belowTop && _chatInterval < 0.3f)
+					if(aboveBottom && belowTop && _chatInterval < Constant.MIN_TAP_CHAT)
 					{
 						OnScreenTap();
 					}

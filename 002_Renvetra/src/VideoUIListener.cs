@@ -175,7 +175,7 @@ public class VideoUIListener : MonoBehaviour
     {
         // An outgoing call rings for one second, then takes the accepted route if set, else the
         // rejected one.
-        yield return new WaitForSeconds(1.0f);
+        yield return new WaitForSeconds(Constant.CALL_RESPOND);
         if (!string.IsNullOrEmpty(_data.AcceptedRoute))
         {
             GoAccepted();

@@ -69,46 +69,46 @@ public static class VisnovSaveManager
         }
         
         // String and bool types only support operator 0, plain assignment.
-        if (variable.VarType == 0)
+        if (variable.VarType == (int)EnumList.VarType.String)
         {
         	switch (variable.Operator)
             {
-            	case 0:
+            	case (int)EnumList.Operator.Assign:
                 	BookmarkData.TempVar[index].StringValue = variable.StringValue;
                     break;
             }
         }
-        else if (variable.VarType == 1) 
+        else if (variable.VarType == (int)EnumList.VarType.Int) 
         {
             switch (variable.Operator)
             {
-                case 0:
+                case (int)EnumList.Operator.Assign:
                     BookmarkData.TempVar[index].IntValue = variable.IntValue;
                     break;
-                case 1:
+                case (int)EnumList.Operator.Add:
                     BookmarkData.TempVar[index].IntValue += variable.IntValue;
                     break;
-                case 2:
+                case (int)EnumList.Operator.Subtract:
                     BookmarkData.TempVar[index].IntValue -= variable.IntValue;
                     break;
                 // Operator 4 divides; a zero divisor skips the step instead of throwing. Integer
                 // division truncates, e.g. 7 / 2 gives 3.
-                case 4:
+                case (int)EnumList.Operator.Divide:
                     if (variable.IntValue != 0)
                     {
                         BookmarkData.TempVar[index].IntValue /= variable.IntValue;
                     }
                     break;
-                case 3:
+                case (int)EnumList.Operator.Multiply:
                     BookmarkData.TempVar[index].IntValue *= variable.IntValue;
                     break;
             }
         }
-        else if (variable.VarType == 2)
+        else if (variable.VarType == (int)EnumList.VarType.Boolean)
         {
         	switch (variable.Operator)
             {
-            	case 0:
+            	case (int)EnumList.Operator.Assign:
                 	BookmarkData.TempVar[index].BoolValue = variable.BoolValue;
                     break;
             }
