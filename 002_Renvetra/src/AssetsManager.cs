@@ -302,7 +302,6 @@ public static class AssetsManager
 
                 if (string.IsNullOrEmpty(www.error))
                 {
-                    sound = new AudioClip();
                     sound = www.GetAudioClip();
                 }
                 else
@@ -402,9 +401,7 @@ public static class AssetsManager
             path = CreatePath(new string[] { Application.persistentDataPath, "GameAssets", Book.Id, "Characters", charaName, "Avatar", assetId + ".png" });
         }
 
-        Texture2D tex_png = LoadTexture(path, TextureFormat.RGBA32);
-
-        return tex_png;
+        return LoadTexture(path, TextureFormat.RGBA32);
     }
 
     public static CharaVisual LoadPortrait(string charaName, string assetId)
@@ -432,7 +429,7 @@ public static class AssetsManager
             tex_png = new Texture2D(0, 0, TextureFormat.ETC2_RGBA8, false);
         }
 
-        string eyesPos = null;
+        string eyesPos;
         path = CreatePath(new string[] { Application.persistentDataPath, "GameAssets", Book.Id, "Characters", charaName, assetId, "EyesPosition.txt" });
         if (File.Exists(path))
         {
@@ -444,7 +441,7 @@ public static class AssetsManager
             eyesPos = "0 0";
         }
 
-        string mouthPos = null;
+        string mouthPos;
         path = CreatePath(new string[] { Application.persistentDataPath, "GameAssets", Book.Id, "Characters", charaName, assetId, "MouthPosition.txt" });
         if (File.Exists(path))
         {
@@ -498,18 +495,13 @@ public static class AssetsManager
     public static Texture2D LoadEyes(string charaName, string assetId)
     {
         string path = CreatePath(new string[] { Application.persistentDataPath, "GameAssets", Book.Id, "Characters", charaName, "Eyes", assetId + ".png" });
-        Texture2D tex = LoadTexture(path, TextureFormat.RGBA32);
-
-        return tex;
+        return LoadTexture(path, TextureFormat.RGBA32);
     }
 
     public static Texture2D LoadMouth(string charaName, string assetId)
     {
-        Texture2D tex = null;
         string path = CreatePath(new string[] { Application.persistentDataPath, "GameAssets", Book.Id, "Characters", charaName, "Mouth", assetId + ".png" });
-        tex = LoadTexture(path, TextureFormat.RGBA32);
-
-        return tex;
+        return LoadTexture(path, TextureFormat.RGBA32);
     }
 
     public static Texture2D LoadBG(string assetId, string assetName)
@@ -526,9 +518,7 @@ public static class AssetsManager
             path = CreatePath(new string[] { Application.persistentDataPath, "GameAssets", Book.Id, "Background", assetId + ".png" });
         }
 
-        Texture2D tex = LoadTexture(path, TextureFormat.RGBA32);
-
-        return tex;
+        return LoadTexture(path, TextureFormat.RGBA32);
     }
 
     public static Texture2D LoadImage(string imageId, ImageType type, string imageName)

@@ -35,9 +35,9 @@ public class FreeSpaceChecker : MonoBehaviour
         Debug.Log("PATH: " + Application.persistentDataPath);
         Debug.Log("NEED SPACE: " + size);
         var s = size.Trim(new Char[] {' ','M','B'});
-        float needSpace = 0;
+        float needSpace;
         float.TryParse(s, out needSpace);
-        int freeSpace = 0;
+        int freeSpace;
         if (IsInternalFilesDir(Application.persistentDataPath))
         {
             freeSpace = SimpleDiskUtils.DiskUtils.CheckAvailableSpace(false);

@@ -214,9 +214,7 @@ public static class HomeAssetsManager
         coverPath = AssetsManager.SearchJPGFile(coverPath);
 
         // The path is empty when no JPG is found.
-        Texture2D featured = AssetsManager.LoadTexture(coverPath, TextureFormat.RGBA32);
-
-        return featured;
+        return AssetsManager.LoadTexture(coverPath, TextureFormat.RGBA32);
     }
 
     /// <summary>
@@ -233,9 +231,7 @@ public static class HomeAssetsManager
         string coverPath = AssetsManager.CreatePath(assetsCoverPath);
         coverPath = AssetsManager.SearchJPGFile(coverPath);
 
-        Texture2D icon = AssetsManager.LoadTexture(coverPath, TextureFormat.RGBA32);
-
-        return icon;
+        return AssetsManager.LoadTexture(coverPath, TextureFormat.RGBA32);
     }
 
 
@@ -254,9 +250,7 @@ public static class HomeAssetsManager
         string coverPath = AssetsManager.CreatePath(assetsCoverPath);
         coverPath = AssetsManager.SearchJPGFile(coverPath);
 
-        Texture2D banner = AssetsManager.LoadTexture(coverPath, TextureFormat.RGBA32);
-        
-        return banner;
+        return AssetsManager.LoadTexture(coverPath, TextureFormat.RGBA32);
     }
 
     /// <summary>

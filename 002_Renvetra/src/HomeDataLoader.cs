@@ -128,7 +128,6 @@ public class HomeDataLoader : MonoBehaviour {
 			// Each failed list sets the error, so the last failure in this order is the one shown.
 			// Lists that loaded are cleared from the need flags so a retry skips them.
 			if (HomeDataManager.IsBookmarkFailed) {
-				string msg = HomeDataManager.ErrorBookmark;
 				ErrorViewer.Instance.SetError(HomeDataManager.ErrorBookmark, HomeDataManager.ErrCodeBookmark);
 				ErrorViewer.Instance.ActivateMenu();
 			} else if (HomeDataManager.IsBookmarkLoaded) {

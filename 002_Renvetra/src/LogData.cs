@@ -25,10 +25,8 @@ public class LogData
 		}
 		else
 		{
-			Log temp = Logs[0];
 			Logs.RemoveAt(0);
-			temp = log;
-			Logs.Add(temp);
+			Logs.Add(log);
 		}
 		Save();
 	}

@@ -31,19 +31,16 @@ public class LocalStorageRepository
 
     public static int GetInt(string name, int defaultValue = 0)
     {
-        var value = PlayerPrefs.GetInt(name, defaultValue);
-        return value;
+        return PlayerPrefs.GetInt(name, defaultValue);
     }
 
     public static float GetFloat(string name, float defaultValue = 0)
     {
-        var value = PlayerPrefs.GetFloat(name, defaultValue);
-        return value;
+        return PlayerPrefs.GetFloat(name, defaultValue);
     }
 
     public static string GetString(string name, string defaultValue = "")
     {
-        var value = PlayerPrefs.GetString(name, defaultValue);
-        return value;
+        return PlayerPrefs.GetString(name, defaultValue);
     }
 }

@@ -57,7 +57,7 @@ public class PanelCurtain : MonoBehaviour {
         ScreenFade.alpha = start;
         float startAlpha = start;
         float timer = 0f;
-        float fadeAlpha = startAlpha;
+        float fadeAlpha;
         // When start equals end, the coroutine waits a single frame, then snaps to the end value.
         if (Mathf.Approximately(startAlpha, end))
             yield return null;

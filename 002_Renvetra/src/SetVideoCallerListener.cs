@@ -100,10 +100,8 @@ public class SetVideoCallerListener : MonoBehaviour
             return;
         }
         CharaVisual data = character.GetCallVisual();
-        Texture2D eyes = null;
-        eyes = character.GetEyesCall();
-        Texture2D mouth = null;
-        mouth = character.GetMouthCall();
+        Texture2D eyes = character.GetEyesCall();
+        Texture2D mouth = character.GetMouthCall();
         VideoCallViewer.Instance.CallerSayBox.SetBodySprite(data.Body, character.Data.BodyId);
         VideoCallViewer.Instance.CallerSayBox.SetUpAtlas(eyes, mouth, data.EyesPosition, data.MouthPosition, character.Data.EyesId, character.Data.MouthId);
         VideoCallViewer.Instance.CallerSayBox.SetUpExpression("default");

@@ -97,10 +97,8 @@ public class ShowCallerListener : MonoBehaviour
                 if (caller != null)
                 {
                     var chara = caller.GetCallVisual();
-                    Texture2D eyes = null;
-                    eyes = caller.GetEyesCall();
-                    Texture2D mouth = null;
-                    mouth = caller.GetMouthCall();
+                    Texture2D eyes = caller.GetEyesCall();
+                    Texture2D mouth = caller.GetMouthCall();
                     VideoCallViewer.Instance.CallerSayBox.SetBodySprite(chara.Body, caller.Data.BodyId);
                     VideoCallViewer.Instance.CallerSayBox.SetUpAtlas(eyes, mouth, chara.EyesPosition, chara.MouthPosition, caller.Data.EyesId, caller.Data.MouthId);
                     VideoCallViewer.Instance.CallerSayBox.SetUpExpression("default");

@@ -308,11 +308,9 @@ public class StateLoader : MonoBehaviour
     Character caller = AssetsManager.CharacterList[callerId];
     CharaVisual callVisual = caller.GetCallVisual();
 
-    Texture2D eyesCall = null;
-    eyesCall = caller.GetEyesCall();
+    Texture2D eyesCall = caller.GetEyesCall();
 
-    Texture2D mouthCall = null;
-    mouthCall = caller.GetMouthCall();
+    Texture2D mouthCall = caller.GetMouthCall();
 
     VideoCallViewer.Instance.CallerSayBox.SetBodySprite(callVisual.Body, caller.Data.BodyId);
     VideoCallViewer.Instance.CallerSayBox.SetUpAtlas(eyesCall, mouthCall, callVisual.EyesPosition, callVisual.MouthPosition, caller.Data.EyesId, caller.Data.MouthId);

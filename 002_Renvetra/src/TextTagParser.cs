@@ -179,9 +179,7 @@ public class TextTagParser
         string pattern = @"\[.*?\]"; 
         Regex r = new Regex(pattern);
 
-        string cleanedText = r.Replace(text, string.Empty);
-
-        return cleanedText;
+        return r.Replace(text, string.Empty);
     }
 }
 

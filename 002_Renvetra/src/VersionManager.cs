@@ -127,10 +127,8 @@ public class VersionManager : MonoBehaviour
 
     public void GoToDownloadPage()
     {
-        string url = string.Empty;
-
-            // Always opens the Android store link.
-            url = AndroidStoreLink;
+        // Always opens the Android store link.
+        string url = AndroidStoreLink;
 
         Application.OpenURL(url);
     }

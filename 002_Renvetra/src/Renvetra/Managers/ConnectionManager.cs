@@ -614,9 +614,7 @@ namespace Renvetra.Managers
 				//From String to byte array
 				byte[] sourceBytes = Encoding.ASCII.GetBytes(input);
 				byte[] hashBytes = sha1Hash.ComputeHash(sourceBytes);
-				string hash = BitConverter.ToString(hashBytes).Replace("-", string.Empty).ToLowerInvariant();
-
-				return hash;
+				return BitConverter.ToString(hashBytes).Replace("-", string.Empty).ToLowerInvariant();
 			}
 		}
 

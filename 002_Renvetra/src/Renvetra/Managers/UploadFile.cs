@@ -31,9 +31,7 @@ namespace Renvetra.Managers
 			string fileName = Path.GetFileName(path);
 			byte[] bytes = File.ReadAllBytes(path);
 
-			UploadFile upFile = new UploadFile( fileName, bytes, string.Empty );
-
-			return upFile;
+			return new UploadFile( fileName, bytes, string.Empty );
 		}
 
 		public static List<UploadFile> GetFiles( string[] paths )

@@ -67,7 +67,7 @@ namespace Renvetra.Managers
                     {
                         counter++;
 
-                        progress = (float)counter / (float)size;
+                        progress = (float)counter / size;
 
                         if (onProgress != null)
                             onProgress.Invoke(progress, "Extract Game Data...");
@@ -89,7 +89,7 @@ namespace Renvetra.Managers
 
                         counter++;
 
-                        progress = (float)counter / (float)size;
+                        progress = (float)counter / size;
 
                         if (onProgress != null)
                             onProgress.Invoke(progress, "Extract Game Data...");
@@ -112,7 +112,7 @@ namespace Renvetra.Managers
 
                     counter++;
 
-                    progress = (float)counter / (float)size;
+                    progress = (float)counter / size;
 
                     if (onProgress != null)
                         onProgress.Invoke(progress, "Extract Game Data...");

@@ -45,9 +45,7 @@ namespace Renvetra.Framework.Core
                 appVersionArray[i] = buildVersionArray[i];
             }
 
-            string appVersion = string.Join(".", appVersionArray);
-
-            return appVersion;
+            return string.Join(".", appVersionArray);
         }
 
         /// <summary>
@@ -62,9 +60,7 @@ namespace Renvetra.Framework.Core
 
             string[] buildVersionString = buildVersion.Split('.');
 
-            int[] numberArray = Array.ConvertAll(buildVersionString, Convert.ToInt32);
-
-            return numberArray;
+            return Array.ConvertAll(buildVersionString, Convert.ToInt32);
         }
 
         /// <summary>

@@ -181,9 +181,7 @@ namespace Renvetra.Topaz.Unity.Managers
 			{
 				return;
 			}
-			// The long is cast to decimal so it fits the purchase signature. Every long value fits
-			// in decimal, so nothing is lost.
-			MakeRegularPurchase (name, (decimal)value, new Dictionary<string,int> (){ { item,1 } });
+			MakeRegularPurchase (name, value, new Dictionary<string,int> (){ { item,1 } });
 			AnalyticsManager.CreateNewCustomEvent("spend_currency", "Gems", new Dictionary<string, object>()
                 {
                     {"currency_name", name},

@@ -254,9 +254,8 @@ namespace Renvetra.Topaz.Unity.Managers
         /// </summary>
         private int CalculateAge(DateTime dateTime)
         {
-            var age = 0;
             // Calculate the age.
-            age = DateTime.Now.Year - dateTime.Year;
+            var age = DateTime.Now.Year - dateTime.Year;
             // Birthday not yet reached this year
             if (DateTime.Now.DayOfYear < dateTime.DayOfYear)
                 age--;
