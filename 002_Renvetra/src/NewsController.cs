@@ -14,7 +14,7 @@ public class NewsController : MonoBehaviour
     private static NewsController _instance;
     public static NewsController Instance { get { return _instance; } }
 
-    private int _surveyIdx = 0;
+    private int _newsIdx = 0;
 
     /// <summary>
     /// Keeps the first instance only; a later duplicate removes just this component, not its
@@ -46,7 +46,7 @@ public class NewsController : MonoBehaviour
     }
     
     /// <summary>
-    /// Relies on IsNotifAvailable having set _surveyIdx to the entry to show.
+    /// Relies on IsNotifAvailable having set _newsIdx to the entry to show.
     /// </summary>
     private void CheckNotif()
     {
@@ -54,9 +54,9 @@ public class NewsController : MonoBehaviour
         {
             // With an image link the pop-up waits for the download; without one it opens at once
             // with no picture.
-            if (!string.IsNullOrEmpty(HomeDataManager.News.List[_surveyIdx].ImageLink))
+            if (!string.IsNullOrEmpty(HomeDataManager.News.List[_newsIdx].ImageLink))
             {
-                StartCoroutine(DownloadImage(HomeDataManager.News.List[_surveyIdx].ImageLink));
+                StartCoroutine(DownloadImage(HomeDataManager.News.List[_newsIdx].ImageLink));
             }
             else
             {
@@ -65,9 +65,9 @@ public class NewsController : MonoBehaviour
                 NewsViewer.Instance.OnApproved += GoToLink;
                 NewsViewer.Instance.OnCancel += CancelNews;
                 NewsViewer.Instance.SetNews(
-                    HomeDataManager.News.List[_surveyIdx].Title,
-                    HomeDataManager.News.List[_surveyIdx].Desc,
-                    HomeDataManager.News.List[_surveyIdx].Link,
+                    HomeDataManager.News.List[_newsIdx].Title,
+                    HomeDataManager.News.List[_newsIdx].Desc,
+                    HomeDataManager.News.List[_newsIdx].Link,
                     null);
                 NewsViewer.Instance.DisplayNews();
             }
@@ -91,9 +91,9 @@ public class NewsController : MonoBehaviour
             NewsViewer.Instance.OnApproved += GoToLink;
             NewsViewer.Instance.OnCancel += CancelNews;
             NewsViewer.Instance.SetNews(
-                HomeDataManager.News.List[_surveyIdx].Title,
-                HomeDataManager.News.List[_surveyIdx].Desc,
-                HomeDataManager.News.List[_surveyIdx].Link,
+                HomeDataManager.News.List[_newsIdx].Title,
+                HomeDataManager.News.List[_newsIdx].Desc,
+                HomeDataManager.News.List[_newsIdx].Link,
                 imageWWW.texture);
             NewsViewer.Instance.DisplayNews();
         }
@@ -127,7 +127,7 @@ public class NewsController : MonoBehaviour
       
         if (HomeDataManager.News != null && HomeDataManager.News.List != null)
         {
-            int surveyIdx = -1;
+            int newsIdx = -1;
             for (int i = 0; i < HomeDataManager.News.List.Count; i++)
             {
                 // Type 2 entries are surveys, which SurveyController shows instead.
@@ -136,15 +136,15 @@ public class NewsController : MonoBehaviour
                 bool isLog = LocalStorageRepository.GetInt("nlog_" + HomeDataManager.News.List[i].Id, 0) == 1;
                 if (!isLog)
                 {
-                    surveyIdx = i;
-                    _surveyIdx = i;
+                    newsIdx = i;
+                    _newsIdx = i;
                     break;
                 }
             }
 
             // The clock restarts only when a pop-up will be shown; for example, checks at 4 and 9
             // hours return false and leave the time as is.
-            if (surveyIdx >= 0 && diff.TotalHours > 10)
+            if (newsIdx >= 0 && diff.TotalHours > 10)
             {
                 surveyData = DateTime.UtcNow.ToString("s");
                 LocalStorageRepository.SetString("g_survey", surveyData);
@@ -164,7 +164,7 @@ public class NewsController : MonoBehaviour
     /// </summary>
     public void GoToLink(string url)
     {
-        LocalStorageRepository.SetInt("nlog_" + HomeDataManager.News.List[_surveyIdx].Id, 1);
+        LocalStorageRepository.SetInt("nlog_" + HomeDataManager.News.List[_newsIdx].Id, 1);
 
         if (!string.IsNullOrEmpty(url))
         {

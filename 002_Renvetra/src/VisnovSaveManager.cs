@@ -311,9 +311,9 @@ public static class VisnovSaveManager
         }
     }
     
-    public static void SetAmbience(PlayAmbience bgm)
+    public static void SetAmbience(PlayAmbience ambience)
     {
-    	StateData.Ambience = bgm;
+    	StateData.Ambience = ambience;
     }
     
     public static void StopAmbience() 
